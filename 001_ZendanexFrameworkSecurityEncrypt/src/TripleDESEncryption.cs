@@ -79,9 +79,7 @@ namespace Zendanex.Framework.Security.Encryption
 
                     if (len >= 0)
                     {
-                        if (len < 100)
-                            cryptStreamEncr.Write(bin, 0, len + 8);
-                        else cryptStreamEncr.Write(bin, 0, len);
+                        cryptStreamEncr.Write(bin, 0, len);
 
                         if (len == 0)
                         {
@@ -100,13 +98,13 @@ namespace Zendanex.Framework.Security.Encryption
             }
             finally
             {
-                if (fsIn != null) fsIn.Close();
-                if (fsOut != null) fsOut.Close();
                 if (cryptStreamEncr != null)
                 {
                     try { cryptStreamEncr.Close(); }
                     catch { }
                 }
+                if (fsIn != null) fsIn.Close();
+                if (fsOut != null) fsOut.Close();
             }
 
 

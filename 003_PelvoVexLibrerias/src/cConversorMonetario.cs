@@ -152,7 +152,7 @@ namespace PelvoVex.Librerias
 					{
 						decena = ""; 
 					}
-					if (intUnidad > 0)
+					if (intUnidad > 0 && (jj == 4 || number.CompareTo("001") != 0))
 						unidad = uni[intUnidad - 1] + " "; 
 					else 
 						unidad = "";					

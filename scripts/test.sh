@@ -1,0 +1,25 @@
+#!/usr/bin/env bash
+# Instala lo que falte en una maquina nueva, compila la solucion y corre todas las pruebas.
+# Termina con la linea "N passed, N failed".
+set -euo pipefail
+cd "$(dirname "$0")/.."
+
+if ! command -v mono >/dev/null; then
+    apt-get update -qq
+    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete >/dev/null
+fi
+
+dotnet build Security.sln -v q -nologo
+paquetes=$(dotnet nuget locals global-packages --list | sed 's/^[^:]*: *//')
+resultado=$(mktemp -d)
+set +e
+mono "$paquetes/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+    tests/bin/Debug/net48/Security.Tests.dll -noshadow -xml "$resultado/resultado.xml"
+set -e
+python3 - "$resultado/resultado.xml" <<'PY'
+import sys, xml.etree.ElementTree as ET
+a = ET.parse(sys.argv[1]).getroot().find("assembly")
+total, fallas = int(a.get("total")), int(a.get("failed")) + int(a.get("errors"))
+print("%d passed, %d failed" % (int(a.get("passed")), fallas))
+sys.exit(1 if fallas or total == 0 else 0)
+PY
