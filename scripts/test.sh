@@ -4,10 +4,9 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 
-if ! command -v mono >/dev/null; then
-    apt-get update -qq
-    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-complete >/dev/null
-fi
+# Instala lo que falte y arranca los reemplazos de los servidores; se detienen al terminar.
+bash scripts/servicios.sh iniciar
+trap 'bash scripts/servicios.sh detener' EXIT
 
 dotnet build Security.sln -v q -nologo
 paquetes=$(dotnet nuget locals global-packages --list | sed 's/^[^:]*: *//')

@@ -17,6 +17,25 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         /// </summary>
         public static int tipoOperacion = 0;
         /// <summary>
+        /// Operaciones que GestorTransaccion pide; cada valor es el codigo de TiposOperaciones con
+        /// que Prepare elige la operacion y Util registra su resultado.
+        /// </summary>
+        public enum OperacionG
+        {
+            NVDecir = TiposOperaciones.NINGUNA,
+            Leer = TiposOperaciones.OTRAS,
+            Crear = TiposOperaciones.CREARUSUARIO,
+            Modificar = TiposOperaciones.MODIFICARUSUARIO,
+            Transferir = TiposOperaciones.TRANSFERENCIA,
+            Retirar = TiposOperaciones.RETIRO,
+            Estado = TiposOperaciones.CAMBIOESTADO,
+            Horario = TiposOperaciones.MODIFICARHORARIO,
+            Grupos = TiposOperaciones.MODIFICARGRUPO,
+            Cambiar = TiposOperaciones.CAMBIOPASSWORDUSUARIO,
+            CambiarA = TiposOperaciones.CAMBIOAUTOMATICOPASSWORDUSUARIO,
+            Listar = TiposOperaciones.LISTAR
+        }
+        /// <summary>
         /// Every result of this class is recorded and read under this context key in Util.
         /// </summary>
         private static string contexto = "gestion";

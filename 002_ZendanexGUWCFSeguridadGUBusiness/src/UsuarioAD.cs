@@ -354,7 +354,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
                 if (datosUanterior != null)
                 {
-                    datosU = datosUanterior;
+                    datosUinterno = datosUanterior;
                 }
             }
             catch (Exception e)
@@ -403,7 +403,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                     }
                     if (datosUanterior != null)
                     {
-                        datosU = datosUanterior;
+                        datosUinterno = datosUanterior;
                     }
                 }
                 else

@@ -1,7 +1,6 @@
 #region Importes
 using System;
 using System.ServiceModel;
-using parametrosGenerales = Zendanex.GUWCF.Seguridad.GU.ParametrosGenerales;
 using System.DirectoryServices;
 using System.Configuration;
 using PelvoVex.Librerias;

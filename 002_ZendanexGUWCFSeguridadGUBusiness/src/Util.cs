@@ -352,6 +352,15 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         private const String nombreLog = "Gestion de Usuarios";
 
         /// <summary>
+        /// Operacion sobre la pertenencia de un usuario a un grupo, con los valores de GrupoSistema.
+        /// </summary>
+        public enum TipoOperacionG
+        {
+            Agregar = GrupoSistema.AGREGAR,
+            Eliminar = GrupoSistema.ELIMINAR
+        }
+
+        /// <summary>
         /// Adiciona valores con la información del resultado de una operación con base
         /// a las variables recibidas por el metodo.
         /// </summary>
@@ -431,7 +440,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         /// la información obtenida con el resultado de una o varias transacciones
         /// en el LLAP
         /// </summary>
-        public static string GetXMLResultadoOperacion(String contexto)
+        public static string GetXMLResultadoOperacion(String contexto = null)
         {
             //crear tabla a partir de la información del resultado de la operación:
             if (String.IsNullOrEmpty(contexto))
@@ -478,7 +487,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         /// <summary>
         /// Realiza la limpieza de la informacion existente en las variables estaticas de esta clase.
         /// </summary>
-        public static void LimpiarMensajes(String contexto)
+        public static void LimpiarMensajes(String contexto = null)
         {
             if (!string.IsNullOrEmpty(contexto))
             {
