@@ -11,9 +11,12 @@ trap 'bash scripts/servicios.sh detener' EXIT
 dotnet build Security.sln -v q -nologo
 paquetes=$(dotnet nuget locals global-packages --list | sed 's/^[^:]*: *//')
 resultado=$(mktemp -d)
+# The runner runs from a copy whose configuration keeps an exception on a finalizer thread from
+# ending the process: Mono's LDAP client can throw one while it finalizes a connection.
+cp "$paquetes"/xunit.runner.console/2.9.3/tools/net48/* "$resultado/"
+sed -i 's#<runtime>#<runtime><legacyUnhandledExceptionPolicy enabled="1" />#' "$resultado/xunit.console.exe.config"
 set +e
-mono "$paquetes/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-    tests/bin/Debug/net48/Security.Tests.dll -noshadow -xml "$resultado/resultado.xml"
+mono "$resultado/xunit.console.exe" tests/bin/Debug/net48/Security.Tests.dll -noshadow -parallel none -xml "$resultado/resultado.xml"
 set -e
 python3 - "$resultado/resultado.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET

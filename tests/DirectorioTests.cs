@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.DirectoryServices;
+using System.Diagnostics;
+using System.Linq;
+using System.Text;
 using System.DirectoryServices.AccountManagement;
 using Xunit;
 using Zendanex.GUWCF.Seguridad.GU.BusinessL;
@@ -39,41 +41,67 @@ namespace Security.Tests
             return datos;
         }
 
-        /// <summary>La entrada del usuario leida del directorio, o null.</summary>
-        internal static SearchResult Cuenta(string codigo)
+        /// <summary>Las entradas que ldapsearch encuentra bajo DC=localhost, atributo por atributo.</summary>
+        internal static List<Dictionary<string, List<string>>> Buscar(string filtro)
         {
-            DirectorySearcher buscador = new DirectorySearcher(new DirectoryEntry("LDAP://localhost/DC=localhost", Admin, ClaveAdmin),
-                "(&(objectClass=user)(sAMAccountName=" + codigo + "))");
-            return buscador.FindOne();
+            string salida = Ejecutar("ldapsearch", "-x -LLL -o ldif-wrap=no -H ldap://127.0.0.1:389 -D \"" + Admin + "\" -w " + ClaveAdmin
+                + " -b DC=localhost \"" + filtro + "\" \"*\"", out int codigo);
+            Assert.Equal(0, codigo);
+            List<Dictionary<string, List<string>>> entradas = new List<Dictionary<string, List<string>>>();
+            foreach (string bloque in salida.Split(new[] { "\n\n" }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                Dictionary<string, List<string>> entrada = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
+                foreach (string linea in bloque.Split('\n'))
+                {
+                    int dosPuntos = linea.IndexOf(':');
+                    if (dosPuntos <= 0) continue;
+                    bool base64 = linea.Length > dosPuntos + 1 && linea[dosPuntos + 1] == ':';
+                    string valor = linea.Substring(dosPuntos + (base64 ? 2 : 1)).Trim();
+                    if (base64) valor = Encoding.UTF8.GetString(Convert.FromBase64String(valor));
+                    string nombre = linea.Substring(0, dosPuntos);
+                    if (!entrada.ContainsKey(nombre)) entrada[nombre] = new List<string>();
+                    entrada[nombre].Add(valor);
+                }
+                if (entrada.Count > 0) entradas.Add(entrada);
+            }
+            return entradas;
         }
 
-        internal static string Atributo(SearchResult entrada, string nombre)
+        private static string Ejecutar(string programa, string argumentos, out int codigo)
         {
-            return entrada.Properties[nombre].Count == 0 ? null : entrada.Properties[nombre][0].ToString();
+            ProcessStartInfo inicio = new ProcessStartInfo(programa, argumentos) { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+            using (Process proceso = Process.Start(inicio))
+            {
+                string salida = proceso.StandardOutput.ReadToEnd();
+                proceso.WaitForExit();
+                codigo = proceso.ExitCode;
+                return salida.Replace("\r", "");
+            }
         }
 
-        internal static string DN(SearchResult entrada)
+        /// <summary>La cuenta del usuario leida del directorio, o null.</summary>
+        internal static Dictionary<string, List<string>> Cuenta(string codigo)
         {
-            return entrada.Path.Substring(entrada.Path.IndexOf('/', 7) + 1);
+            return Buscar("(&(objectClass=user)(sAMAccountName=" + codigo + "))").FirstOrDefault();
+        }
+
+        internal static string Atributo(Dictionary<string, List<string>> entrada, string nombre)
+        {
+            return entrada.ContainsKey(nombre) ? entrada[nombre][0] : null;
         }
 
         /// <summary>Los grupos cuyo atributo member tiene al usuario.</summary>
         internal static List<string> GruposDe(string codigo)
         {
-            DirectorySearcher buscador = new DirectorySearcher(new DirectoryEntry("LDAP://localhost/DC=localhost", Admin, ClaveAdmin),
-                "(&(objectClass=group)(member=" + DN(Cuenta(codigo)) + "))");
-            List<string> grupos = new List<string>();
-            foreach (SearchResult grupo in buscador.FindAll())
-                grupos.Add(Atributo(grupo, "cn"));
-            grupos.Sort();
-            return grupos;
+            return Buscar("(&(objectClass=group)(member=" + Atributo(Cuenta(codigo), "dn") + "))")
+                .Select(g => Atributo(g, "cn")).OrderBy(g => g).ToList();
         }
 
-        /// <summary>Abre una conexion como el usuario con la clave dada; falla si la clave no es la suya.</summary>
-        internal static void EntrarComo(string codigo, string clave)
+        /// <summary>Si el usuario entra al directorio con esa clave.</summary>
+        internal static bool EntraComo(string codigo, string clave)
         {
-            string dn = DN(Cuenta(codigo));
-            new DirectoryEntry("LDAP://localhost/" + dn, dn, clave).RefreshCache();
+            Ejecutar("ldapwhoami", "-x -H ldap://127.0.0.1:389 -D \"" + Atributo(Cuenta(codigo), "dn") + "\" -w " + clave, out int resultado);
+            return resultado == 0;
         }
 
         private static IUsuario Creado(string codigo, params string[] grupos)
@@ -92,14 +120,14 @@ namespace Security.Tests
             string codigo = NuevoCodigo();
             Creado(codigo, "Ventas", "Sistemas");
 
-            SearchResult cuenta = Cuenta(codigo);
+            Dictionary<string, List<string>> cuenta = Cuenta(codigo);
             Assert.Equal("Ana Prueba " + codigo, Atributo(cuenta, "cn"));
             Assert.Equal("Ana", Atributo(cuenta, "givenName"));
             Assert.Equal("Prueba " + codigo, Atributo(cuenta, "sn"));
             Assert.Equal(codigo.ToLower() + "@localhost", Atributo(cuenta, "mail"));
             Assert.Equal(codigo + "@localhost", Atributo(cuenta, "userPrincipalName"));
             Assert.Equal(new List<string> { "Sistemas", "Ventas" }, GruposDe(codigo));
-            EntrarComo(codigo, "Clave.123");
+            Assert.True(EntraComo(codigo, "Clave.123"));
 
             IUsuario otro = new GestionAD().User;
             Assert.True(otro.ExisteUsuario(codigo));
@@ -133,7 +161,7 @@ namespace Security.Tests
             cambios.Email = "N.A";
             IUsuario usuario = new GestionAD().User;
             Assert.True(usuario.ModificacionUsuario(cambios));
-            SearchResult cuenta = Cuenta(codigo);
+            Dictionary<string, List<string>> cuenta = Cuenta(codigo);
             Assert.Equal("Beatriz", Atributo(cuenta, "givenName"));
             Assert.Equal("Cambiada Otra", Atributo(cuenta, "sn"));
             Assert.Equal("Beatriz Cambiada Otra", Atributo(cuenta, "displayName"));
@@ -164,14 +192,14 @@ namespace Security.Tests
             IUsuario usuario = Creado(codigo);
 
             Assert.True(usuario.SetPassworGenericoAutomatico(codigo, "Generica.1"));
-            EntrarComo(codigo, "Generica.1");
+            Assert.True(EntraComo(codigo, "Generica.1"));
 
             Assert.True(usuario.SetPassWord(codigo, "Generica.1", "Nueva.2"));
-            EntrarComo(codigo, "Nueva.2");
+            Assert.True(EntraComo(codigo, "Nueva.2"));
 
             Assert.ThrowsAny<Exception>(() => usuario.SetPassWord(codigo, "Equivocada", "Otra.3"));
-            EntrarComo(codigo, "Nueva.2");
-            Assert.ThrowsAny<Exception>(() => EntrarComo(codigo, "Otra.3"));
+            Assert.True(EntraComo(codigo, "Nueva.2"));
+            Assert.False(EntraComo(codigo, "Otra.3"));
 
             Exception ex = Assert.Throws<PrincipalExistsException>(() => usuario.SetPassWord(NuevoCodigo(), "a", "b"));
             Assert.Equal("combinacion de usuario y contrasena incorrectos", ex.Message);

@@ -22,6 +22,9 @@ namespace System.DirectoryServices.AccountManagement
     public class PrincipalContext : IDisposable
     {
         private readonly string name, container, userName, password;
+        // Every entry and searcher opened through this context, closed with it: Mono's LDAP
+        // connections must not be left to their finalizers.
+        private readonly List<IDisposable> opened = new List<IDisposable>();
 
         public PrincipalContext(ContextType contextType, string name, string container, string userName, string password)
         {
@@ -33,23 +36,29 @@ namespace System.DirectoryServices.AccountManagement
 
         internal string Container { get { return container; } }
 
+        private T Opened<T>(T item) where T : IDisposable
+        {
+            opened.Add(item);
+            return item;
+        }
+
         internal DirectoryEntry Entry(string dn)
         {
-            return new DirectoryEntry("LDAP://" + name + "/" + dn, userName, password);
+            return EntryAs(dn, userName, password);
         }
 
         internal DirectoryEntry EntryAs(string dn, string user, string pass)
         {
-            return new DirectoryEntry("LDAP://" + name + "/" + dn, user, pass);
+            return Opened(new DirectoryEntry("LDAP://" + name + "/" + dn, user, pass));
         }
 
         /// <summary>Entries of the class under the container that match the filter.</summary>
         internal List<DirectoryEntry> Find(string objectClass, string filter)
         {
-            DirectorySearcher searcher = new DirectorySearcher(Entry(container), "(&(objectClass=" + objectClass + ")" + filter + ")");
+            DirectorySearcher searcher = Opened(new DirectorySearcher(Entry(container), "(&(objectClass=" + objectClass + ")" + filter + ")"));
             List<DirectoryEntry> entries = new List<DirectoryEntry>();
-            foreach (SearchResult result in searcher.FindAll())
-                entries.Add(result.GetDirectoryEntry());
+            foreach (SearchResult result in Opened(searcher.FindAll()))
+                entries.Add(Opened(result.GetDirectoryEntry()));
             return entries;
         }
 
@@ -83,7 +92,17 @@ namespace System.DirectoryServices.AccountManagement
             return sb.ToString();
         }
 
-        public void Dispose() { }
+        public void Dispose()
+        {
+            foreach (IDisposable item in opened)
+            {
+                // Mono's LDAP client can throw NullReferenceException while it closes a connection,
+                // when its reader thread has already seen the socket close; the connection is closed.
+                try { item.Dispose(); }
+                catch (NullReferenceException) { }
+            }
+            opened.Clear();
+        }
     }
 
     /// <summary>
