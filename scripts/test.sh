@@ -11,12 +11,13 @@ trap 'bash scripts/servicios.sh detener' EXIT
 dotnet build Security.sln -v q -nologo
 paquetes=$(dotnet nuget locals global-packages --list | sed 's/^[^:]*: *//')
 resultado=$(mktemp -d)
-# The runner runs from a copy whose configuration keeps an exception on a finalizer thread from
-# ending the process: Mono's LDAP client can throw one while it finalizes a connection.
+# The tests run in the runner's own application domain (Mono's LDAP client aborts its threads badly
+# in a domain of their own), so a copy of the runner takes the configuration of 002's host.
 cp "$paquetes"/xunit.runner.console/2.9.3/tools/net48/* "$resultado/"
-sed -i 's#<runtime>#<runtime><legacyUnhandledExceptionPolicy enabled="1" />#' "$resultado/xunit.console.exe.config"
+cp 002_ZendanexGUWCFSeguridadGUBusiness/App.config "$resultado/xunit.console.exe.config"
+export MONO_EVENTLOG_TYPE="local:$resultado/eventos"
 set +e
-mono "$resultado/xunit.console.exe" tests/bin/Debug/net48/Security.Tests.dll -noshadow -parallel none -xml "$resultado/resultado.xml"
+mono "$resultado/xunit.console.exe" tests/bin/Debug/net48/Security.Tests.dll -noshadow -noappdomain -parallel none -xml "$resultado/resultado.xml"
 set -e
 python3 - "$resultado/resultado.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
