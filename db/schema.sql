@@ -410,3 +410,20 @@ BEGIN
 END $$;
 
 --endregion
+
+--region SIEWEB: verificacion programada del estado (004, EstadoUsuario)
+
+-- Bloquea a cada usuario con desactivacion programada cuya ventana contiene @FechaActual, y
+-- desbloquea y limpia la programacion de cada uno cuya ventana ya termino.
+CREATE FUNCTION spUpdVerificarEstadoUsuario("FechaActual" timestamp) RETURNS void
+LANGUAGE plpgsql AS $$
+#variable_conflict use_variable
+BEGIN
+    UPDATE usuarios u SET "USUBloqueado" = true
+    WHERE u."USUdesactivar" AND "FechaActual" BETWEEN u."USUfechaInicioDesactivar" AND u."USUfechaFinalDesactivar";
+    UPDATE usuarios u SET "USUBloqueado" = false, "USUdesactivar" = false,
+        "USUfechaInicioDesactivar" = NULL, "USUfechaFinalDesactivar" = NULL
+    WHERE u."USUdesactivar" AND u."USUfechaFinalDesactivar" < "FechaActual";
+END $$;
+
+--endregion

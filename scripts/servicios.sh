@@ -62,4 +62,4 @@ detener() {
     rm -rf "$datos"
 }
 
-case "${1:-}" in iniciar|detener) "$1" ;; *) echo "uso: $0 iniciar|detener" >&2; exit 2 ;; esac
+case "${1:-}" in iniciar|detener|instalar) "$1" ;; *) echo "uso: $0 iniciar|detener|instalar" >&2; exit 2 ;; esac

@@ -12,9 +12,17 @@ dotnet build Security.sln -v q -nologo
 paquetes=$(dotnet nuget locals global-packages --list | sed 's/^[^:]*: *//')
 resultado=$(mktemp -d)
 # The tests run in the runner's own application domain (Mono's LDAP client aborts its threads badly
-# in a domain of their own), so a copy of the runner takes the configuration of 002's host.
+# in a domain of their own), so a copy of the runner takes the configuration of 002's host together
+# with the service's settings (004).
 cp "$paquetes"/xunit.runner.console/2.9.3/tools/net48/* "$resultado/"
-cp 002_ZendanexGUWCFSeguridadGUBusiness/App.config "$resultado/xunit.console.exe.config"
+python3 - "$resultado/xunit.console.exe.config" <<'PY'
+import sys, xml.etree.ElementTree as ET
+configuracion = ET.parse("002_ZendanexGUWCFSeguridadGUBusiness/App.config")
+servicio = ET.parse("004_WSVerificarEstadoUsuario/App.config").getroot()
+configuracion.getroot().insert(0, servicio.find("configSections"))
+configuracion.getroot().append(servicio.find("applicationSettings"))
+configuracion.write(sys.argv[1], encoding="utf-8", xml_declaration=True)
+PY
 export MONO_EVENTLOG_TYPE="local:$resultado/eventos"
 set +e
 mono "$resultado/xunit.console.exe" tests/bin/Debug/net48/Security.Tests.dll -noshadow -noappdomain -parallel none -xml "$resultado/resultado.xml"
