@@ -24,7 +24,7 @@ namespace Security.Tests
     /// </summary>
     public class LibreriasTests
     {
-        private static string CarpetaTemporal()
+        internal static string CarpetaTemporal()
         {
             string carpeta = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(carpeta);

@@ -82,13 +82,6 @@ namespace Security.Tests
             return Path.Combine(raiz, "004_WSVerificarEstadoUsuario", "bin", "Debug", "net48");
         }
 
-        private static string CarpetaTemporal()
-        {
-            string carpeta = Path.Combine(Path.GetTempPath(), "servicio-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(carpeta);
-            return carpeta;
-        }
-
         #endregion
 
         [Fact]
@@ -117,7 +110,7 @@ namespace Security.Tests
         {
             DateTime ahora = DateTime.Now;
             string dentro = UsuarioConVentana(1, 0, ahora.AddHours(-1), ahora.AddHours(1));
-            string carpeta = CarpetaTemporal();
+            string carpeta = LibreriasTests.CarpetaTemporal();
 
             string bloqueo = Arrancar(Binarios(), carpeta);
             Assert.True(Esperar(() => Sucesos(carpeta).Contains("Servicio Iniciado")));
@@ -133,7 +126,7 @@ namespace Security.Tests
         public void Servicio_RegistraElErrorDeBaseYSigueCorriendo()
         {
             // Una copia del servicio cuya base no responde.
-            string binarios = CarpetaTemporal(), carpeta = CarpetaTemporal();
+            string binarios = LibreriasTests.CarpetaTemporal(), carpeta = LibreriasTests.CarpetaTemporal();
             foreach (string archivo in Directory.GetFiles(Binarios()))
                 File.Copy(archivo, Path.Combine(binarios, Path.GetFileName(archivo)));
             string configuracion = Path.Combine(binarios, "WSVerificarEstadoUsuario.exe.config");
