@@ -89,13 +89,6 @@ INSERT INTO grupos VALUES
 
 --region Almacen de empleados (UsuarioBD)
 
-CREATE FUNCTION spSelGUWCFUsuarioEmpleadoExiste("USUEMPCodigoEmpleado" varchar) RETURNS SETOF usuarioempleado
-LANGUAGE plpgsql AS $$
-#variable_conflict use_variable
-BEGIN
-    RETURN QUERY SELECT e.* FROM usuarioempleado e WHERE e."USUEMPCodigoEmpleado" = "USUEMPCodigoEmpleado";
-END $$;
-
 CREATE FUNCTION spSelGUWCFUsuarioEmpleadoIdentificacion("USUEMPCodigoEmpleado" varchar) RETURNS TABLE ("USUEMPIdEmpleado" varchar)
 LANGUAGE plpgsql AS $$
 #variable_conflict use_variable
@@ -116,6 +109,12 @@ LANGUAGE plpgsql AS $$
 BEGIN
     RETURN QUERY SELECT e.* FROM usuarioempleado e WHERE e."USUEMPCodigoEmpleado" = "USUEMPCodigoEmpleado";
 END $$;
+
+-- Existe el empleado si su fila se encuentra.
+CREATE FUNCTION spSelGUWCFUsuarioEmpleadoExiste("USUEMPCodigoEmpleado" varchar) RETURNS SETOF usuarioempleado
+LANGUAGE sql AS $$
+    SELECT * FROM spSelGUWCFUsuarioEmpleado($1);
+$$;
 
 CREATE FUNCTION spInsGUWCFUsuarioEmpleado(
     "USUEMPIdEmpleado" varchar, "USUEMPTipoRegistro" int, "USUEMPIdEstadoEmpleado" varchar, "USUEMPCambioCargo" varchar,
