@@ -1,9 +1,13 @@
 // Stand-in for System.DirectoryServices.AccountManagement, which Mono does not ship: only the members
-// that 002 calls, doing their work on an LDAP server (stubs/ldap) through Mono's System.DirectoryServices.
-// Users and groups are entries of objectClass user and group; Enabled is bit 2 of userAccountControl.
+// that 002 calls, doing their work on an LDAP server (stubs/ldap) with the LDAP client under Mono's
+// System.DirectoryServices (Novell.Directory.Ldap). Users and groups are entries of objectClass user
+// and group; Enabled is bit 2 of userAccountControl.
+// Each server and account keeps one connection open for the life of the process: closing a connection,
+// or finalizing one, makes that client abort its reader thread, which can bring Mono down.
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
+using Novell.Directory.Ldap;
 
 namespace System.DirectoryServices.AccountManagement
 {
@@ -21,10 +25,10 @@ namespace System.DirectoryServices.AccountManagement
     /// </summary>
     public class PrincipalContext : IDisposable
     {
+        private static readonly Dictionary<string, LdapConnection> connections = new Dictionary<string, LdapConnection>();
+        // Entries handed to the caller stay referenced, so their connections are never finalized.
+        private static readonly List<DirectoryEntry> handedOut = new List<DirectoryEntry>();
         private readonly string name, container, userName, password;
-        // Every entry and searcher opened through this context, closed with it: Mono's LDAP
-        // connections must not be left to their finalizers.
-        private readonly List<IDisposable> opened = new List<IDisposable>();
 
         public PrincipalContext(ContextType contextType, string name, string container, string userName, string password)
         {
@@ -36,33 +40,52 @@ namespace System.DirectoryServices.AccountManagement
 
         internal string Container { get { return container; } }
 
-        private T Opened<T>(T item) where T : IDisposable
+        /// <summary>The open connection bound as this account, or as another one (key "verify").</summary>
+        internal LdapConnection Connection(string purpose = "")
         {
-            opened.Add(item);
-            return item;
+            lock (connections)
+            {
+                string key = purpose + "|" + name + "|" + userName + "|" + password;
+                LdapConnection connection;
+                if (!connections.TryGetValue(key, out connection) || !connection.Connected)
+                {
+                    connection = new LdapConnection();
+                    connection.Connect(name, 389);
+                    if (purpose == "")
+                        connection.Bind(userName, password);
+                    connections[key] = connection;
+                }
+                return connection;
+            }
+        }
+
+        /// <summary>Binds the verification connection as the given account; throws when the password is wrong.</summary>
+        internal void VerifyPassword(string dn, string pass)
+        {
+            LdapConnection connection = Connection("verify");
+            lock (connection)
+                connection.Bind(dn, pass);
         }
 
         internal DirectoryEntry Entry(string dn)
         {
-            return EntryAs(dn, userName, password);
-        }
-
-        internal DirectoryEntry EntryAs(string dn, string user, string pass)
-        {
-            return Opened(new DirectoryEntry("LDAP://" + name + "/" + dn, user, pass));
+            DirectoryEntry entry = new DirectoryEntry("LDAP://" + name + "/" + dn, userName, password);
+            lock (handedOut)
+                handedOut.Add(entry);
+            return entry;
         }
 
         /// <summary>Entries of the class under the container that match the filter.</summary>
-        internal List<DirectoryEntry> Find(string objectClass, string filter)
+        internal List<LdapEntry> Find(string objectClass, string filter)
         {
-            DirectorySearcher searcher = Opened(new DirectorySearcher(Entry(container), "(&(objectClass=" + objectClass + ")" + filter + ")"));
-            List<DirectoryEntry> entries = new List<DirectoryEntry>();
-            foreach (SearchResult result in Opened(searcher.FindAll()))
-                entries.Add(Opened(result.GetDirectoryEntry()));
+            LdapSearchResults results = Connection().Search(container, LdapConnection.SCOPE_SUB, "(&(objectClass=" + objectClass + ")" + filter + ")", null, false);
+            List<LdapEntry> entries = new List<LdapEntry>();
+            while (results.hasMore())
+                entries.Add(results.next());
             return entries;
         }
 
-        internal DirectoryEntry FindOne(string objectClass, IdentityType identityType, string value)
+        internal LdapEntry FindOne(string objectClass, IdentityType identityType, string value)
         {
             string v = Escape(value), filter;
             switch (identityType)
@@ -72,7 +95,7 @@ namespace System.DirectoryServices.AccountManagement
                 case IdentityType.Name: filter = "(cn=" + v + ")"; break;
                 default: filter = "(|(sAMAccountName=" + v + ")(userPrincipalName=" + v + ")(cn=" + v + "))"; break;
             }
-            List<DirectoryEntry> entries = Find(objectClass, filter);
+            List<LdapEntry> entries = Find(objectClass, filter);
             if (entries.Count > 1)
                 throw new InvalidOperationException("Multiple principals match " + value);
             return entries.Count == 0 ? null : entries[0];
@@ -92,17 +115,8 @@ namespace System.DirectoryServices.AccountManagement
             return sb.ToString();
         }
 
-        public void Dispose()
-        {
-            foreach (IDisposable item in opened)
-            {
-                // Mono's LDAP client can throw NullReferenceException while it closes a connection,
-                // when its reader thread has already seen the socket close; the connection is closed.
-                try { item.Dispose(); }
-                catch (NullReferenceException) { }
-            }
-            opened.Clear();
-        }
+        /// <summary>The connections stay open for the next context (see the top of this file).</summary>
+        public void Dispose() { }
     }
 
     /// <summary>
@@ -111,8 +125,8 @@ namespace System.DirectoryServices.AccountManagement
     public abstract class Principal
     {
         private readonly string objectClass;
-        private readonly Dictionary<string, object> changes = new Dictionary<string, object>();
-        internal DirectoryEntry entry;
+        private readonly Dictionary<string, string> changes = new Dictionary<string, string>();
+        internal LdapEntry entry;
         internal PrincipalContext context;
 
         protected Principal(PrincipalContext context, string objectClass)
@@ -121,62 +135,73 @@ namespace System.DirectoryServices.AccountManagement
             this.objectClass = objectClass;
         }
 
-        internal string DistinguishedName { get { return entry.Path.Substring(entry.Path.IndexOf('/', 7) + 1); } }
+        internal string DistinguishedName { get { return entry.DN; } }
 
-        protected object Get(string attribute)
+        protected string Get(string attribute)
         {
             if (changes.ContainsKey(attribute))
                 return changes[attribute];
-            return entry == null ? null : entry.Properties[attribute].Value;
+            LdapAttribute value = entry == null ? null : entry.getAttribute(attribute);
+            return value == null ? null : value.StringValue;
         }
 
-        protected void Set(string attribute, object value)
+        protected void Set(string attribute, string value)
         {
             changes[attribute] = value;
         }
 
-        public string Name { get { return (string)Get("cn"); } set { Set("cn", value); } }
-        public string SamAccountName { get { return (string)Get("sAMAccountName"); } set { Set("sAMAccountName", value); } }
-        public string DisplayName { get { return (string)Get("displayName"); } set { Set("displayName", value); } }
+        public string Name { get { return Get("cn"); } set { Set("cn", value); } }
+        public string SamAccountName { get { return Get("sAMAccountName"); } set { Set("sAMAccountName", value); } }
+        public string DisplayName { get { return Get("displayName"); } set { Set("displayName", value); } }
 
         public object GetUnderlyingObject()
         {
-            return entry;
+            return context.Entry(entry.DN);
         }
 
         /// <summary>Adds the entry under the context's container, or writes the changed attributes.</summary>
         public void Save(PrincipalContext context)
         {
-            bool creating = entry == null;
-            DirectoryEntry target = entry;
-            if (creating)
+            this.context = context;
+            LdapConnection connection = context.Connection();
+            List<LdapModification> mods = new List<LdapModification>();
+            BeforeCommit(entry == null, mods);
+            string dn;
+            if (entry == null)
             {
-                this.context = context;
-                target = context.Entry(context.Container).Children.Add("CN=" + EscapeRdn(Name), objectClass);
-                target.Properties["objectClass"].Value = objectClass;
+                dn = "CN=" + EscapeRdn(Name) + "," + context.Container;
+                LdapAttributeSet attributes = new LdapAttributeSet();
+                attributes.Add(new LdapAttribute("objectClass", objectClass));
+                foreach (KeyValuePair<string, string> change in changes)
+                    if (!string.IsNullOrEmpty(change.Value))
+                        attributes.Add(new LdapAttribute(change.Key, change.Value));
+                connection.Add(new LdapEntry(dn, attributes));
             }
-            BeforeCommit(target, creating);
-            foreach (KeyValuePair<string, object> change in changes)
+            else
             {
-                bool empty = change.Value == null || change.Value as string == string.Empty;
+                dn = entry.DN;
                 // The name is the entry's RDN, fixed when it is added.
-                if ((creating && empty) || (!creating && change.Key == "cn"))
-                    continue;
-                if (!empty)
-                    target.Properties[change.Key].Value = change.Value;
-                else if (target.Properties[change.Key].Count > 0)
-                    target.Properties[change.Key].Clear();
+                foreach (KeyValuePair<string, string> change in changes)
+                {
+                    if (change.Key == "cn")
+                        continue;
+                    if (!string.IsNullOrEmpty(change.Value))
+                        mods.Add(new LdapModification(LdapModification.REPLACE, new LdapAttribute(change.Key, change.Value)));
+                    else if (entry.getAttribute(change.Key) != null)
+                        mods.Add(new LdapModification(LdapModification.DELETE, new LdapAttribute(change.Key)));
+                }
+                if (mods.Count > 0)
+                    connection.Modify(dn, mods.ToArray());
             }
-            target.CommitChanges();
-            entry = target;
+            entry = connection.Read(dn);
             changes.Clear();
         }
 
-        internal virtual void BeforeCommit(DirectoryEntry target, bool creating) { }
+        internal virtual void BeforeCommit(bool creating, List<LdapModification> mods) { }
 
         public void Delete()
         {
-            entry.DeleteTree();
+            context.Connection().Delete(entry.DN);
             entry = null;
         }
 
@@ -184,7 +209,7 @@ namespace System.DirectoryServices.AccountManagement
         public PrincipalSearchResult<Principal> GetGroups()
         {
             List<Principal> groups = new List<Principal>();
-            foreach (DirectoryEntry group in context.Find("group", "(member=" + PrincipalContext.Escape(DistinguishedName) + ")"))
+            foreach (LdapEntry group in context.Find("group", "(member=" + PrincipalContext.Escape(DistinguishedName) + ")"))
                 groups.Add(new GroupPrincipal(context, group));
             return new PrincipalSearchResult<Principal>(groups);
         }

@@ -1,5 +1,6 @@
 // Stand-in for System.DirectoryServices.AccountManagement (see Principal.cs): users and groups.
 using System.Collections.Generic;
+using Novell.Directory.Ldap;
 
 namespace System.DirectoryServices.AccountManagement
 {
@@ -9,14 +10,14 @@ namespace System.DirectoryServices.AccountManagement
 
         public UserPrincipal(PrincipalContext context) : base(context, "user") { }
 
-        internal UserPrincipal(PrincipalContext context, DirectoryEntry entry) : base(context, "user")
+        internal UserPrincipal(PrincipalContext context, LdapEntry entry) : base(context, "user")
         {
             this.entry = entry;
         }
 
         public static UserPrincipal FindByIdentity(PrincipalContext context, IdentityType identityType, string identityValue)
         {
-            DirectoryEntry entry = context.FindOne("user", identityType, identityValue);
+            LdapEntry entry = context.FindOne("user", identityType, identityValue);
             return entry == null ? null : new UserPrincipal(context, entry);
         }
 
@@ -25,23 +26,23 @@ namespace System.DirectoryServices.AccountManagement
             return FindByIdentity(context, (IdentityType)(-1), identityValue);
         }
 
-        public string GivenName { get { return (string)Get("givenName"); } set { Set("givenName", value); } }
-        public string Surname { get { return (string)Get("sn"); } set { Set("sn", value); } }
-        public string EmailAddress { get { return (string)Get("mail"); } set { Set("mail", value); } }
-        public string UserPrincipalName { get { return (string)Get("userPrincipalName"); } set { Set("userPrincipalName", value); } }
+        public string GivenName { get { return Get("givenName"); } set { Set("givenName", value); } }
+        public string Surname { get { return Get("sn"); } set { Set("sn", value); } }
+        public string EmailAddress { get { return Get("mail"); } set { Set("mail", value); } }
+        public string UserPrincipalName { get { return Get("userPrincipalName"); } set { Set("userPrincipalName", value); } }
 
         /// <summary>Null until set or saved; an account saved without it is created disabled.</summary>
         public bool? Enabled
         {
             get
             {
-                object control = Get("userAccountControl");
-                return control == null ? (bool?)null : (Convert.ToInt32(control) & AccountDisable) == 0;
+                string control = Get("userAccountControl");
+                return control == null ? (bool?)null : (int.Parse(control) & AccountDisable) == 0;
             }
             set { Set("userAccountControl", (value == true ? NormalAccount : NormalAccount | AccountDisable).ToString()); }
         }
 
-        internal override void BeforeCommit(DirectoryEntry target, bool creating)
+        internal override void BeforeCommit(bool creating, List<LdapModification> mods)
         {
             if (creating && Get("userAccountControl") == null)
                 Enabled = false;
@@ -50,18 +51,16 @@ namespace System.DirectoryServices.AccountManagement
         /// <summary>Sets the password, at once for a saved account, on the first Save for a new one.</summary>
         public void SetPassword(string newPassword)
         {
-            Set("userPassword", newPassword);
-            if (entry != null)
-            {
-                entry.Properties["userPassword"].Value = newPassword;
-                entry.CommitChanges();
-            }
+            if (entry == null)
+                Set("userPassword", newPassword);
+            else
+                context.Connection().Modify(entry.DN, new LdapModification(LdapModification.REPLACE, new LdapAttribute("userPassword", newPassword)));
         }
 
         /// <summary>Binds as the user with the old password, which fails when it is wrong, then sets the new one.</summary>
         public void ChangePassword(string oldPassword, string newPassword)
         {
-            context.EntryAs(DistinguishedName, DistinguishedName, oldPassword).RefreshCache();
+            context.VerifyPassword(DistinguishedName, oldPassword);
             SetPassword(newPassword);
         }
 
@@ -75,7 +74,7 @@ namespace System.DirectoryServices.AccountManagement
 
         public GroupPrincipal(PrincipalContext context) : base(context, "group") { }
 
-        internal GroupPrincipal(PrincipalContext context, DirectoryEntry entry) : base(context, "group")
+        internal GroupPrincipal(PrincipalContext context, LdapEntry entry) : base(context, "group")
         {
             this.entry = entry;
             members.group = this;
@@ -83,27 +82,29 @@ namespace System.DirectoryServices.AccountManagement
 
         public static GroupPrincipal FindByIdentity(PrincipalContext context, IdentityType identityType, string identityValue)
         {
-            DirectoryEntry entry = context.FindOne("group", identityType, identityValue);
+            LdapEntry entry = context.FindOne("group", identityType, identityValue);
             return entry == null ? null : new GroupPrincipal(context, entry);
         }
 
         public PrincipalCollection Members { get { return members; } }
 
-        internal override void BeforeCommit(DirectoryEntry target, bool creating)
+        internal override void BeforeCommit(bool creating, List<LdapModification> mods)
         {
             foreach (string dn in members.added)
-                target.Properties["member"].Add(dn);
+                mods.Add(new LdapModification(LdapModification.ADD, new LdapAttribute("member", dn)));
             foreach (string dn in members.removed)
-                target.Properties["member"].Remove(dn);
+                mods.Add(new LdapModification(LdapModification.DELETE, new LdapAttribute("member", dn)));
             members.added.Clear();
             members.removed.Clear();
         }
 
         internal bool HasMember(string dn)
         {
-            foreach (object member in entry.Properties["member"])
-                if (string.Equals((string)member, dn, StringComparison.OrdinalIgnoreCase))
-                    return true;
+            LdapAttribute member = entry.getAttribute("member");
+            if (member != null)
+                foreach (string value in member.StringValueArray)
+                    if (string.Equals(value, dn, StringComparison.OrdinalIgnoreCase))
+                        return true;
             return false;
         }
     }
