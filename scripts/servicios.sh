@@ -25,7 +25,7 @@ iniciar() {
     detener
     mkdir -p "$datos/ldap"
     # El slapd de Debian puede haber quedado corriendo tras instalarse: libera el puerto 389.
-    pkill -x slapd 2>/dev/null || true
+    service slapd stop >/dev/null 2>&1 || true
     sed "s#@DATOS@#$datos/ldap#; s#@RAIZ@#$raiz#" "$raiz/stubs/ldap/slapd.conf" > "$datos/slapd.conf"
     /usr/sbin/slapd -h "ldap://127.0.0.1:389/" -f "$datos/slapd.conf"
     for _ in $(seq 50); do

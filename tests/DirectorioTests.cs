@@ -222,8 +222,9 @@ namespace Security.Tests
             GruposSistema conError = new GruposSistema();
             conError.AddGrupoSistema("NoExiste", "NoExiste", GrupoSistema.AGREGAR, Sistema);
             conError.AddGrupoSistema("Sistemas", "Sistemas", GrupoSistema.AGREGAR, Sistema);
+            conError.AddGrupoSistema("Administradores del dominio", "Administradores del dominio", GrupoSistema.AGREGAR, Sistema);
             Assert.Contains("No se pudo 1 el usuario: " + codigo + " del grupo: NoExiste", usuario.ModificarGrupos(codigo, conError));
-            Assert.Equal(new List<string> { "Contabilidad", "Sistemas" }, GruposDe(codigo));
+            Assert.Equal(new List<string> { "Administradores del dominio", "Contabilidad", "Sistemas" }, GruposDe(codigo));
 
             GestorPadre gestor = new GestionAD();
             List<string> propios = new List<string>();
@@ -233,6 +234,7 @@ namespace Security.Tests
                 propios.Add(grupo.codigo);
             }
             propios.Sort();
+            // El grupo critico no aparece en la lista del usuario.
             Assert.Equal(new List<string> { "Contabilidad", "Sistemas" }, propios);
 
             List<string> todos = new List<string>();

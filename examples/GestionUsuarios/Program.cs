@@ -18,7 +18,8 @@ namespace GestionUsuarios
             datos.IdUsuario = "ID" + codigo;
             datos.Nombres = "Ana";
             datos.PrimerApellido = "Ejemplo";
-            datos.SegundoApellido = "Uno";
+            // El directorio no admite dos veces el mismo nombre: cada corrida lleva su codigo.
+            datos.SegundoApellido = codigo;
             datos.Email = codigo.ToLower() + "@localhost";
             datos.Grupos = new GruposSistema();
             datos.Grupos.AddGrupoSistema("VENTAS", "Ventas", GrupoSistema.AGREGAR, "SIEWEB");
