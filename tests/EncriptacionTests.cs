@@ -41,22 +41,15 @@ namespace Security.Tests
             object objeto = DESEncryption.DesDecrypMemoyObject(llaveBytes, DESEncryption.DesEncrypMemoyObject(llaveBytes, new[] { "uno", "dos" }));
             Assert.Equal(new[] { "uno", "dos" }, (string[])objeto);
 
-            // StreamEncrypt deja el resultado a continuacion de lo leido.
+            // StreamEncrypt y StreamDecrypt dejan en el stream solo el resultado.
             MemoryStream stream = new MemoryStream();
             stream.Write(datos, 0, datos.Length);
             stream.Position = 0;
             DESEncryption.StreamEncrypt(llaveBytes, stream);
-            byte[] cifradoStream = new byte[stream.Length - datos.Length];
-            Array.Copy(stream.ToArray(), datos.Length, cifradoStream, 0, cifradoStream.Length);
-            Assert.Equal(DESEncryption.DESEncryptToByte(llaveBytes, datos), cifradoStream);
-
-            MemoryStream streamCifrado = new MemoryStream();
-            streamCifrado.Write(cifradoStream, 0, cifradoStream.Length);
-            streamCifrado.Position = 0;
-            DESEncryption.StreamDecrypt(llaveBytes, streamCifrado);
-            byte[] descifrado = new byte[streamCifrado.Length - cifradoStream.Length];
-            Array.Copy(streamCifrado.ToArray(), cifradoStream.Length, descifrado, 0, descifrado.Length);
-            Assert.Equal(datos, descifrado);
+            Assert.Equal(DESEncryption.DESEncryptToByte(llaveBytes, datos), stream.ToArray());
+            stream.Position = 0;
+            DESEncryption.StreamDecrypt(llaveBytes, stream);
+            Assert.Equal(datos, stream.ToArray());
         }
 
         [Fact]
@@ -145,6 +138,8 @@ namespace Security.Tests
             Assert.NotEqual(File.ReadAllBytes(original), File.ReadAllBytes(cifrado));
             tdes.DecryptFile(cifrado, descifrado);
             Assert.Equal(File.ReadAllBytes(original), File.ReadAllBytes(descifrado));
+            // Un archivo que no esta cifrado da error en vez de una salida cortada.
+            Assert.ThrowsAny<Exception>(() => tdes.DecryptFile(original, descifrado));
         }
 
         #endregion

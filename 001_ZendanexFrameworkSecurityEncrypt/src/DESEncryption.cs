@@ -180,7 +180,7 @@ namespace Zendanex.Framework.Security.Encryption{
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Serialize(msObjBuffer, ObjData);
-                byte[] buffer = msObjBuffer.GetBuffer();
+                byte[] buffer = msObjBuffer.ToArray();
                 return DESEncryptToByte(Key, buffer);
             }
             catch (Exception ex)
@@ -232,6 +232,7 @@ namespace Zendanex.Framework.Security.Encryption{
 
             byte[] EncryptStream = DESEncryptToByte(key, data);
 
+            source.SetLength(0);
             source.Write(EncryptStream, 0, EncryptStream.Length);
             source.Flush();
 
@@ -245,6 +246,7 @@ namespace Zendanex.Framework.Security.Encryption{
             source.Read(data, 0, int.Parse(source.Length.ToString()));
             byte[] DecryptBufferData = DESDecrypt(key, data);
 
+            source.SetLength(0);
             source.Write(DecryptBufferData, 0, DecryptBufferData.Length);
             source.Flush();
 

@@ -55,8 +55,8 @@ namespace Zendanex.Framework.Security.Encryption
             RSACryptoServiceProvider RSA = new RSACryptoServiceProvider(csp);
             StreamReader sr = new StreamReader(xmlPath);
             String XMLKey = sr.ReadToEnd();
-            RSA.FromXmlString(XMLKey);
             sr.Close();
+            RSA.FromXmlString(XMLKey);
             return RSA.ExportParameters(includePrivateKey);
         }
 

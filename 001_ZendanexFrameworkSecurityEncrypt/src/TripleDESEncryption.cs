@@ -156,6 +156,8 @@ namespace Zendanex.Framework.Security.Encryption
                         break;
                     }
                 }
+                // El ultimo bloque se descifra aqui, para que un relleno invalido llegue al llamador.
+                cryptStreamEncr.FlushFinalBlock();
             }
             catch (Exception ex)
             {
@@ -184,7 +186,7 @@ namespace Zendanex.Framework.Security.Encryption
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Serialize(msObjBuffer, ObjData);
-                byte[] buffer = msObjBuffer.GetBuffer();
+                byte[] buffer = msObjBuffer.ToArray();
                 TripleDES tdes = new TripleDESCryptoServiceProvider();
                 tdes.Key = desKey;
                 tdes.Mode = CipherMode.ECB; //Modo de bloqueo
