@@ -48,6 +48,17 @@ namespace Security.Tests
 
             Assert.Equal("primer archivo", File.ReadAllText(Path.Combine(destino, "uno.txt")));
             Assert.Equal(new byte[] { 0, 1, 2, 255 }, File.ReadAllBytes(Path.Combine(destino, "dos.bin")));
+
+            // Las carpetas del paquete se crean al descomprimir.
+            string conCarpeta = Path.Combine(origen, "carpetas.zip");
+            using (ZipOutputStream salida = new ZipOutputStream(File.Create(conCarpeta)))
+            {
+                salida.PutNextEntry(new ZipEntry("sub/"));
+                salida.PutNextEntry(new ZipEntry("sub/tres.txt"));
+                salida.Write(new byte[] { 65 }, 0, 1);
+            }
+            comprimir.Descomprimir(conCarpeta, destino);
+            Assert.Equal("A", File.ReadAllText(Path.Combine(destino, "sub", "tres.txt")));
         }
 
         [Fact]
@@ -109,6 +120,7 @@ namespace Security.Tests
             Assert.Equal("UN MILLON PESOS M/Cte.", conversor.ConvertirDineroaTexto("1000000"));
             Assert.Equal("DOSCIENTOS CUARENTA Y CINCO MIL CIEN PESOS M/Cte.", conversor.ConvertirDineroaTexto("$245,100"));
             Assert.Equal("UN PESOS M/Cte.", conversor.ConvertirDineroaTexto("1"));
+            Assert.Equal("DOS MIL MILLONES PESOS M/Cte.", conversor.ConvertirDineroaTexto("2000000000"));
         }
 
         #endregion
@@ -122,6 +134,7 @@ namespace Security.Tests
             string cifrado = encriptar.Encriptar("texto plano");
             Assert.NotEqual("texto plano", cifrado);
             Assert.Equal("texto plano", encriptar.DesEncriptar(cifrado));
+            Assert.Equal("contraseña", encriptar.DesEncriptar(encriptar.Encriptar("contraseña")));
 
             string carpeta = CarpetaTemporal();
             string original = Path.Combine(carpeta, "a.txt"), cifradoArchivo = Path.Combine(carpeta, "a.enc"), descifrado = Path.Combine(carpeta, "a.dec");

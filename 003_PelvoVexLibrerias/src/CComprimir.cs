@@ -59,6 +59,11 @@ namespace PelvoVex.Librerias
 					byte[] data = new byte[2048];
 
 					string strDestino = RutaDestino(strOutputPath, theEntry.Name);
+					Directory.CreateDirectory(Path.GetDirectoryName(strDestino));
+					if (theEntry.IsDirectory)
+					{
+						continue;
+					}
 
 					if(File.Exists(strDestino))
 					{
@@ -85,7 +90,7 @@ namespace PelvoVex.Librerias
 			}
 			catch (Exception ex)
 			{
-				throw new Exception("Error al descomprimir",ex.InnerException);
+				throw new Exception("Error al descomprimir",ex);
 			}			
 		}
 

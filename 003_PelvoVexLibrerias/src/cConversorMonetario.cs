@@ -54,7 +54,7 @@ namespace PelvoVex.Librerias
 				switch (jj) 
 				{
 					case 1: number = tmpNum; if (tmpNum.CompareTo("001") > 0) { Moneda = "MIL ";} break;
-					case 2: number = mmm; if (mmm.CompareTo("001") > 0) { Moneda = "MILLONES ";} break;
+					case 2: number = mmm; if (mmm.CompareTo("001") > 0 || tmpNum.CompareTo("000") > 0) { Moneda = "MILLONES ";} else { Moneda = ""; } break;
 					case 3: number = mmmm; 
 						if (decimal.Parse(mmmm) > 1) 
 						{
@@ -80,7 +80,7 @@ namespace PelvoVex.Librerias
 						case 2:
 							if (number.CompareTo("001") == 0) 
 							{
-								Numero += "UN MILLON "; 
+								Numero += (Moneda == "" ? "UN MILLON " : "UN "); 
 							}
 							break;
 						case 1: 

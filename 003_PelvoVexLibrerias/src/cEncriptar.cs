@@ -26,7 +26,7 @@ namespace PelvoVex.Librerias
 			CryptoStream crsExport = null;
 			try
 			{
-				byte[] bytVal = Encoding.ASCII.GetBytes(strInfo);
+				byte[] bytVal = Encoding.UTF8.GetBytes(strInfo);
 			
 				msExport = new MemoryStream();
 				DES des = new DESCryptoServiceProvider();
