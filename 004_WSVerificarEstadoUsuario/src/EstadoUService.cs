@@ -88,7 +88,7 @@ namespace WSVerificarEstadoUsuario
             catch (Exception e)
             {
                 // Errors are caught so a failed check does not stop later ticks.
-                this.eventLog1.WriteEntry("Error en " + e.Source + ": " + e.ToString(), EventLogEntryType.Information);
+                this.eventLog1.WriteEntry("Error en " + e.Source + ": " + e.ToString(), EventLogEntryType.Error);
             }
 
         }
