@@ -138,6 +138,13 @@ namespace Security.Tests
             Assert.True(usuario.CambiarEstado(estado));
             Assert.True(usuario.Commit());
             Assert.Equal("0", Empleado(codigo)["USUEMPIdEstadoEmpleado"]);
+            // Sin Bloqueado ni estado, la modificacion conserva el estado guardado.
+            DatosUsuario sinEstado = new DatosUsuario();
+            sinEstado.CodigoUsuario = codigo;
+            usuario = new GestionBD().User;
+            Assert.True(usuario.ModificacionUsuario(sinEstado));
+            Assert.True(usuario.Commit());
+            Assert.Equal("0", Empleado(codigo)["USUEMPIdEstadoEmpleado"]);
 
             DatosUsuario retiro = new DatosUsuario();
             retiro.CodigoUsuario = codigo;
@@ -191,6 +198,13 @@ namespace Security.Tests
             Assert.True(revertido.RollBack());
             Assert.Null(UsuarioSieweb(otroCodigo));
             Assert.Empty(GruposSieweb(otroCodigo));
+
+            // Un grupo que SIEWEB no tiene hace fallar la creacion.
+            string sinGrupo = DirectorioTests.NuevoCodigo();
+            IUsuario fallido = new GestionBDSieweb().User;
+            Assert.ThrowsAny<Exception>(() => fallido.CreacionUsuario(Datos(sinGrupo, "NOEXISTE")));
+            Assert.True(fallido.RollBack());
+            Assert.Null(UsuarioSieweb(sinGrupo));
         }
 
         [Fact]
@@ -207,7 +221,7 @@ namespace Security.Tests
             Assert.True(usuario.ModificacionUsuario(cambios));
             Assert.True(usuario.Commit());
             Assert.Equal("Beatriz", UsuarioSieweb(codigo)["USUnombre"]);
-            Assert.Equal("Prueba " + codigo + " Otra", UsuarioSieweb(codigo)["USUapellidos"]);
+            Assert.Equal("Prueba Otra", UsuarioSieweb(codigo)["USUapellidos"]);
 
             usuario = new GestionBDSieweb().User;
             Assert.True(usuario.Transferencia(cambios));
@@ -222,6 +236,21 @@ namespace Security.Tests
             Assert.True(usuario.Commit());
             Assert.Equal(true, UsuarioSieweb(codigo)["USUBloqueado"]);
             Assert.Equal(true, UsuarioSieweb(codigo)["USUdesactivar"]);
+
+            // Sin Bloqueado ni estado, se conservan el bloqueo y los apellidos guardados.
+            DatosUsuario sinEstado = new DatosUsuario();
+            sinEstado.CodigoUsuario = codigo;
+            sinEstado.Activar = 1;
+            usuario = new GestionBDSieweb().User;
+            Assert.True(usuario.CambiarEstado(sinEstado));
+            Assert.True(usuario.Commit());
+            sinEstado = new DatosUsuario();
+            sinEstado.CodigoUsuario = codigo;
+            usuario = new GestionBDSieweb().User;
+            Assert.True(usuario.ModificacionUsuario(sinEstado));
+            Assert.True(usuario.Commit());
+            Assert.Equal(true, UsuarioSieweb(codigo)["USUBloqueado"]);
+            Assert.Equal("Prueba Otra", UsuarioSieweb(codigo)["USUapellidos"]);
 
             DatosUsuario retiro = new DatosUsuario();
             retiro.CodigoUsuario = codigo;

@@ -126,6 +126,8 @@ namespace Security.Tests
             Assert.Equal("Prueba " + codigo, Atributo(cuenta, "sn"));
             Assert.Equal(codigo.ToLower() + "@localhost", Atributo(cuenta, "mail"));
             Assert.Equal(codigo + "@localhost", Atributo(cuenta, "userPrincipalName"));
+            // Bloqueado 0 deja la cuenta habilitada.
+            Assert.Equal("512", Atributo(cuenta, "userAccountControl"));
             Assert.Equal(new List<string> { "Sistemas", "Ventas" }, GruposDe(codigo));
             Assert.True(EntraComo(codigo, "Clave.123"));
 
@@ -134,6 +136,15 @@ namespace Security.Tests
             Assert.False(otro.ExisteUsuario(NuevoCodigo()));
             Assert.Throws<PrincipalExistsException>(() => otro.CreacionUsuario(Datos(codigo)));
             Assert.Equal(new List<string> { "Sistemas", "Ventas" }, GruposDe(codigo));
+
+            // Dos creaciones en una unidad con la misma instancia quedan en esa unidad.
+            foreach (string enUnidad in new[] { NuevoCodigo(), NuevoCodigo() })
+            {
+                DatosUsuario datos = Datos(enUnidad);
+                datos.UnidadOrganizacional = "Usuarios";
+                Assert.True(otro.CreacionUsuario(datos));
+                Assert.EndsWith(",ou=usuarios,dc=localhost", Atributo(Cuenta(enUnidad), "dn").ToLower());
+            }
         }
 
         [Fact]
@@ -196,6 +207,9 @@ namespace Security.Tests
 
             Assert.True(usuario.SetPassWord(codigo, "Generica.1", "Nueva.2"));
             Assert.True(EntraComo(codigo, "Nueva.2"));
+            // El RollBack de un cambio de clave no deshace la creacion anterior.
+            Assert.False(usuario.RollBack());
+            Assert.NotNull(Cuenta(codigo));
 
             Assert.ThrowsAny<Exception>(() => usuario.SetPassWord(codigo, "Equivocada", "Otra.3"));
             Assert.True(EntraComo(codigo, "Nueva.2"));
@@ -251,6 +265,8 @@ namespace Security.Tests
             Assert.Equal(new List<string> { "Usuarios" }, unidades);
 
             Assert.Throws<PrincipalExistsException>(() => usuario.ModificarGrupos(NuevoCodigo(), cambios));
+            // Los grupos de un usuario que no esta en el directorio son un error, no una lista vacia.
+            Assert.ThrowsAny<Exception>(() => gestor.ListarGrupos(NuevoCodigo(), null));
         }
     }
 }

@@ -195,6 +195,9 @@ namespace Security.Tests
             string soloSieweb = gestor.ListarGrupos("", Sieweb, null);
             Assert.Contains("<GrupoID>ADMIN</GrupoID>", soloSieweb);
             Assert.DoesNotContain(Directorio, soloSieweb);
+
+            // Un usuario que el directorio no tiene hace fallar el cambio de grupos.
+            Assert.False(gestor.ModificarGrupos(DirectorioTests.NuevoCodigo(), grupos));
         }
 
         [Fact]

@@ -21,11 +21,12 @@ namespace Security.Tests
 
             Assert.True(Validador.validarCaracteres("Ana María", false));
             Assert.False(Validador.validarCaracteres("Ana1", false));
-            Assert.True(Validador.validarCaracteres("Ana1", true));
+            Assert.False(Validador.validarCaracteres("Ana1", true));
             Assert.False(Validador.validarCaracteres("", false));
             Assert.True(Validador.validarCaracteres(null, true));
             Assert.False(Validador.validarCaracteres("#&", false));
-            Assert.True(Validador.validarCaracteres("#&", false, "&"));
+            Assert.False(Validador.validarCaracteres("Ana#", false));
+            Assert.True(Validador.validarCaracteres("Ana&", false, "&"));
 
             DateTime hoy = new DateTime(2026, 12, 13);
             Assert.True(Validador.validarFecha(hoy, hoy.AddDays(-1), hoy));

@@ -164,8 +164,8 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
         /// <summary>
         /// Runs the operation chosen by tipoOperacion with the data set earlier through
-        /// datosUsuario. Any exception, including an unknown code, forces a rollback instead of a
-        /// Prepared vote.
+        /// datosUsuario. Any exception, including an unknown code, or a false result forces a
+        /// rollback instead of a Prepared vote.
         /// </summary>
         public void Prepare(PreparingEnlistment preparingEnlistment)
         {
@@ -175,29 +175,34 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 switch (tipoOperacion)
                 {
                     case 1:
-                        CreacionUsuario();
+                        correcto = CreacionUsuario();
                         break;
                     case 2:
-                        Modificacion();
+                        correcto = Modificacion();
                         break;
                     case 3:
-                        Transferencia();
+                        correcto = Transferencia();
                         break;
                     case 5:
-                        CambiarEstado();
+                        correcto = CambiarEstado();
                         break;
                     case 4:
-                        Retiro();
+                        correcto = Retiro();
                         break;
                     case 9:
-                        SetPassWord();
+                        correcto = SetPassWord();
                         break;
                     case 10:
-                        SetPassworGenericoAutomatico();
+                        correcto = SetPassworGenericoAutomatico();
                         break;
 
                     default:
                         throw new Exception("error de programacion");
+                }
+                // Una operacion que devuelve false tambien fuerza el rollback.
+                if (!correcto)
+                {
+                    throw new Exception("la operacion no pudo ser realizada");
                 }
                 //si todo salio bien, se envia el mensaje de preparado
                 preparingEnlistment.Prepared();

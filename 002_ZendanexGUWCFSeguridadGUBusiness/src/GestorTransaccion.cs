@@ -135,7 +135,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         {
             // Schedule changes go to AD, Sieweb and BD one after another with no shared
             // transaction. An exception leaves any earlier system already changed, and the method
-            // returns the result accumulated up to that point.
+            // returns false.
             bool resultado = true;
 
             try
@@ -149,7 +149,8 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             }
             catch (Exception ex)
             {
-                Util.Preparar_resultadoOperacion(resultado, ex.Message, contexto, codigoU, ((int)GestorPadre.OperacionG.Horario), contexto);
+                resultado = false;
+                Util.Preparar_resultadoOperacion(true, ex.Message, contexto, codigoU, ((int)GestorPadre.OperacionG.Horario), contexto);
             }
             finally
             {
@@ -188,7 +189,8 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             }
             catch (Exception ex)
             {
-                Util.Preparar_resultadoOperacion(resultado, ex.Message, contexto, codigoU, ((int)GestorPadre.OperacionG.Grupos), contexto);
+                resultado = false;
+                Util.Preparar_resultadoOperacion(true, ex.Message, contexto, codigoU, ((int)GestorPadre.OperacionG.Grupos), contexto);
             }
             finally
             {

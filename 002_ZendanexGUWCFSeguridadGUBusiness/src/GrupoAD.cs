@@ -158,6 +158,13 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 // Any parse failure throws away the whole list and returns an empty set.
                 return new GruposSistema();
             }
+            finally
+            {
+                // The results, the searcher and the entry hold directory handles until disposed.
+                results.Dispose();
+                _search.Dispose();
+                yahoo.Dispose();
+            }
 
             return gruposS;
         }
@@ -231,8 +238,11 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // A login missing from the directory or a directory error reaches the caller
+                // instead of an empty list.
+                throw new Exception("No se pudieron listar los grupos del usuario " + login + " en el directorio", ex);
             }
 
             return gruposS;

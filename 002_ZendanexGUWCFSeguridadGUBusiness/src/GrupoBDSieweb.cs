@@ -169,9 +169,10 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             }
             catch (Exception)
             {
-                // Any failure returns an empty collection, which looks the same to a caller as a
-                // user with no groups.
-                return new GruposSistema();
+                // The connection is released and the failure reaches the caller, so it is not
+                // taken for a user with no groups.
+                this.con.Close();
+                throw;
             }
 
             return ret;

@@ -233,13 +233,14 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 AsignacionDatos(datosU, true);
 
                 // The field conexion is reassigned here, so this context and every later one on
-                // this instance use this container path.
+                // this instance use this container path. It is built from the domain each time, so
+                // a second creation does not stack the units.
                 if (!string.IsNullOrEmpty(datosU.UnidadOrganizacional))
                 {
                     // The unit name is escaped before it is placed in the path, so a comma inside
                     // it stays part of the value. For example "Ventas, Norte" gives "OU=Ventas\,
                     // Norte,DC=...".
-                    conexion = string.Format("OU={0},{1}", EscaparValorDN(datosU.UnidadOrganizacional), conexion);
+                    conexion = string.Format("OU={0},{1}", EscaparValorDN(datosU.UnidadOrganizacional), GetDC(domain));
                 }
                 using (PrincipalContext principalcontext = new PrincipalContext(ContextType.Domain, domain, conexion, userAdmin, userPassAdmin))
                 {
@@ -263,13 +264,15 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                     // it was loaded in the constructor.
                     user.UserPrincipalName = user.SamAccountName + "@" + domain;
 
+                    // As in CambiarEstado, Bloqueado equal to 1 disables the account and any other
+                    // value enables it.
                     if (datosU.Bloqueado == BLOQUEADO)
                     {
-                        user.UnlockAccount();
+                        user.Enabled = false;
                     }
                     else
                     {
-                        user.Enabled = false;
+                        user.Enabled = true;
                     }
                     // The account exists in the directory from this point on. Any failure after
                     // this line leaves an account that RollBack has to remove.
@@ -468,6 +471,8 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         {
             try
             {
+                errorInterno = false;
+                tipoOperacion = TiposOperaciones.CAMBIOPASSWORDUSUARIO;
                 datosUinterno = new DatosUsuario();
                 datosUinterno.CodigoUsuario = codigoU;
                 if (ExisteUsuario(codigoU))
@@ -507,6 +512,8 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         {
             try
             {
+                errorInterno = false;
+                tipoOperacion = TiposOperaciones.CAMBIOAUTOMATICOPASSWORDUSUARIO;
                 datosUinterno = new DatosUsuario();
                 datosUinterno.CodigoUsuario = codigoU;
                 if (ExisteUsuario(codigoU))

@@ -555,6 +555,9 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 // idEstadoEmpleado is itself empty.
                 if (string.IsNullOrEmpty(datosU.IdEstadoEmpleado))
                 {
+                    // The stored or defaulted state is the one sent, not a value left from an
+                    // earlier call.
+                    this.idEstadoEmpleado = d.IdEstadoEmpleado;
                     if (!string.IsNullOrEmpty(d.IdEstadoEmpleado))
                     {
                         if (d.IdEstadoEmpleado == Convert.ToString(UsuarioBD.DESBLOQUEADO))
@@ -569,9 +572,6 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 }
                 else
                 {
-                    // Only this branch and the Bloqueado branch set this.idEstadoEmpleado. If the
-                    // state comes from the stored row or a default, the field keeps its value from
-                    // an earlier call on this instance, or null on the first call.
                     this.idEstadoEmpleado = datosU.IdEstadoEmpleado;
                     if (datosU.IdEstadoEmpleado == Convert.ToString(UsuarioBD.DESBLOQUEADO))
                     { datosU.Bloqueado = UsuarioBD.BLOQUEADO; }

@@ -58,15 +58,20 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             sql.ExecuteNonQuery();
 
             // This runs on the open connection, so the schedule is written inside the same
-            // transaction as the user insert.
-            ModificarHorario(codigo, horarioUsuario);
+            // transaction as the user insert. An error text from the schedule or the groups fails
+            // the creation, so the caller rolls the insert back.
+            string errorCreacion = ModificarHorario(codigo, horarioUsuario);
+            if (!string.IsNullOrEmpty(errorCreacion))
+                throw new Exception(errorCreacion);
 
             // Every group is marked with operation 1 before it is passed on, because a new user
             // has no existing memberships to keep or remove.
             for (int i = 0; i < gruposInternosSieweb.grupos.Count; i++ )
                 gruposInternosSieweb.grupos[i].tipoOperacion = 1;
 
-            ModificarGrupos(codigo, gruposInternosSieweb.GetGruposSistema(nombreSistema));
+            errorCreacion = ModificarGrupos(codigo, gruposInternosSieweb.GetGruposSistema(nombreSistema));
+            if (!string.IsNullOrEmpty(errorCreacion))
+                throw new Exception(errorCreacion);
 
             return true;
         }
@@ -475,8 +480,10 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             datosU.Nombres = nombre = string.IsNullOrEmpty(datosU.Nombres) ? USUbaseSieweb.Nombres : datosU.Nombres;
             // Apellidos always holds two parts joined by a space, each taken from input or stored
             // data separately. With both parts empty and no stored row the value is " ", not null,
-            // so DBNull is never sent for it.
-            apellidos = (string.IsNullOrEmpty(datosU.PrimerApellido) ? USUbaseSieweb.PrimerApellido : datosU.PrimerApellido) + " " + (string.IsNullOrEmpty(datosU.SegundoApellido) ? USUbaseSieweb.SegundoApellido : datosU.SegundoApellido);
+            // so DBNull is never sent for it. The stored value holds both parts, so it is split at
+            // its first space and each part falls back to its own stored part.
+            string[] apellidosBase = (USUbaseSieweb.PrimerApellido ?? string.Empty).Split(new char[] { ' ' }, 2);
+            apellidos = (string.IsNullOrEmpty(datosU.PrimerApellido) ? apellidosBase[0] : datosU.PrimerApellido) + " " + (string.IsNullOrEmpty(datosU.SegundoApellido) ? (apellidosBase.Length > 1 ? apellidosBase[1] : USUbaseSieweb.SegundoApellido) : datosU.SegundoApellido);
             datosU.Caducidad = caducidad = !datosU.Caducidad.HasValue ? USUbaseSieweb.Caducidad : datosU.Caducidad;
             datosU.CambioContrasena = cambioContrasena = !datosU.CambioContrasena.HasValue ? USUbaseSieweb.CambioContrasena : datosU.CambioContrasena;
             // When no Bloqueado is given, it is derived from IdEstadoEmpleado: "0" gives blocked
@@ -487,6 +494,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             {
                 if (string.IsNullOrEmpty(datosU.IdEstadoEmpleado))
                 {
+                    bloqueado = USUbaseSieweb.Bloqueado;
                     if (!USUbaseSieweb.Bloqueado.HasValue)
                         datosU.Bloqueado = bloqueado = BLOQUEADO;
                     else

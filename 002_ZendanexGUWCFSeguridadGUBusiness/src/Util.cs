@@ -348,7 +348,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         /// LimpiarMensajes removes them. Hashtable permits multiple readers but only a single
         /// writer at a time.
         /// </summary>
-        private static Hashtable resultadoOperacion = new Hashtable();
+        private static Hashtable resultadoOperacion = Hashtable.Synchronized(new Hashtable());
         private const String nombreLog = "Gestion de Usuarios";
 
         /// <summary>
@@ -397,10 +397,14 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             ResultadoOperacion resultado;
 
             // A context's entry is created on first use and then reused. Every message for that
-            // context accumulates in the same ResultadoOperacion.
-            if (resultadoOperacion[contexto] == null)
+            // context accumulates in the same ResultadoOperacion. The lock keeps two calls from
+            // adding the same new context.
+            lock (resultadoOperacion.SyncRoot)
             {
-                resultadoOperacion.Add(contexto, new ResultadoOperacion());
+                if (resultadoOperacion[contexto] == null)
+                {
+                    resultadoOperacion.Add(contexto, new ResultadoOperacion());
+                }
             }
 
             MensajesSistema mensajes = new MensajesSistema();

@@ -68,12 +68,12 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         /// </summary>
         public static bool ValidarCorreo(string cadena)
         {
-            // "N.A" and the empty string count as valid, and a null cadena throws on Length. The
-            // pattern is not anchored, so a match anywhere in the text is enough.
-            if (cadena != "N.A" && cadena.Length > 0)
+            // "N.A", the empty string and null count as valid. The pattern is anchored, so the
+            // whole text must be the address.
+            if (cadena != "N.A" && !string.IsNullOrEmpty(cadena))
             {
                 string strReg =
-                    @"\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*";
+                    @"^\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$";
 
                 Regex oRegex = new Regex(strReg);
                 return oRegex.IsMatch(cadena);
@@ -87,7 +87,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         public static bool ValidarPaginaWeb(string cadena)
         {
             Regex oRegex =
-                new Regex(@"http://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?");
+                new Regex(@"^http://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?$");
 
             return oRegex.IsMatch(cadena);
         }
@@ -95,8 +95,8 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         #region metodos privados
 
         /// <summary>
-        /// The string passes when at least one character belongs to the letter or extra set. Other
-        /// characters do not cause a failure, so "a#" is accepted.
+        /// The string passes when at least one character belongs to the letter or extra set and
+        /// every character belongs to that set or to the digits, so "a#" is refused.
         /// </summary>
         private static bool ValidarCaracteresAlfanumericos(string cadena, bool permiteNumeros, bool aceptaNulos, string strMayusculas, string strMinusculas, string strCaracteresEspeciales)
         {
@@ -111,8 +111,10 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 char[] arreglo = cadena.ToCharArray();
                 bool existenumero = false;
                 bool existeletra = false;
+                bool existeotro = false;
                 for (int i = 0; i <= cadena.Length - 1; i++)
                 {
+                    existeotro = existeotro || (Array.IndexOf(arrSoloAlfabetoIndeseado, arreglo[i]) < 0 && Array.IndexOf(arrNumerosIndeseados, arreglo[i]) < 0);
                     for (int j = 0; j <= arrSoloAlfabetoIndeseado.Length - 1; j++)
                     {
                         if (arrSoloAlfabetoIndeseado[j] == arreglo[i])
@@ -130,18 +132,12 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
                     }
                 }
-                // A digit makes the result depend only on aceptaNulos, so "1a" returns true when
-                // aceptaNulos is true.
+                // aceptaNulos only decides for a null or empty string, so a digit fails here.
                 if ((!permiteNumeros) && (existenumero))
                 {
-                    if (aceptaNulos)
-                    {
-                        //aceptaNulos
-                        return true;
-                    }
                     return false;
                 }
-                if (!existeletra)
+                if (!existeletra || existeotro)
                 {
                     return false;
                 }
