@@ -576,6 +576,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
             // Every summary is written under the same fixed event ID.
             oEventLog.WriteEntry(Detalle, tipo, 999); // (999) el evento también puede ser seteado.
+            oEventLog.Dispose();
         }
 
         /// <summary>
