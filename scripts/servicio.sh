@@ -7,12 +7,12 @@
 set -euo pipefail
 raiz=$(cd "$(dirname "$0")/.." && pwd)
 carpeta=/tmp/security-servicio
-binarios="$raiz/004_WSVerificarEstadoUsuario/bin/Debug/net48"
+binarios="$raiz/WSVerificarEstadoUsuario/bin/Debug/net48"
 
 case "${1:-}" in
     iniciar)
         bash "$raiz/scripts/servicios.sh" iniciar
-        dotnet build "$raiz/004_WSVerificarEstadoUsuario" -v q -nologo >/dev/null
+        dotnet build "$raiz/WSVerificarEstadoUsuario" -v q -nologo >/dev/null
         mkdir -p "$carpeta/eventos"
         MONO_EVENTLOG_TYPE="local:$carpeta/eventos" mono-service -l:"$carpeta/servicio.lock" -d:"$binarios" \
             -n:VerificarEstadoUsuario WSVerificarEstadoUsuario.exe
@@ -29,7 +29,7 @@ case "${1:-}" in
         ;;
     instalar)
         command -v mono >/dev/null || bash "$raiz/scripts/servicios.sh" instalar
-        dotnet build "$raiz/004_WSVerificarEstadoUsuario" -v q -nologo >/dev/null
+        dotnet build "$raiz/WSVerificarEstadoUsuario" -v q -nologo >/dev/null
         cd "$binarios" && mono /usr/lib/mono/4.5/installutil.exe WSVerificarEstadoUsuario.exe
         ;;
     *) echo "uso: $0 iniciar|detener|instalar" >&2; exit 2 ;;

@@ -17,8 +17,8 @@ resultado=$(mktemp -d)
 cp "$paquetes"/xunit.runner.console/2.9.3/tools/net48/* "$resultado/"
 python3 - "$resultado/xunit.console.exe.config" <<'PY'
 import sys, xml.etree.ElementTree as ET
-configuracion = ET.parse("002_ZendanexGUWCFSeguridadGUBusiness/App.config")
-servicio = ET.parse("004_WSVerificarEstadoUsuario/App.config").getroot()
+configuracion = ET.parse("Zendanex.GUWCF.Seguridad.GU.BusinessL/App.config")
+servicio = ET.parse("WSVerificarEstadoUsuario/App.config").getroot()
 configuracion.getroot().insert(0, servicio.find("configSections"))
 configuracion.getroot().append(servicio.find("applicationSettings"))
 configuracion.write(sys.argv[1], encoding="utf-8", xml_declaration=True)

@@ -79,7 +79,7 @@ namespace Security.Tests
         private static string Binarios()
         {
             string raiz = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServicioTests).Assembly.Location), "..", "..", "..", ".."));
-            return Path.Combine(raiz, "004_WSVerificarEstadoUsuario", "bin", "Debug", "net48");
+            return Path.Combine(raiz, "WSVerificarEstadoUsuario", "bin", "Debug", "net48");
         }
 
         #endregion
