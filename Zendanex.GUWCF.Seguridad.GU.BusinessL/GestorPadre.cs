@@ -174,25 +174,25 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             {
                 switch (tipoOperacion)
                 {
-                    case 1:
+                    case (int)OperacionG.Crear:
                         correcto = CreacionUsuario();
                         break;
-                    case 2:
+                    case (int)OperacionG.Modificar:
                         correcto = Modificacion();
                         break;
-                    case 3:
+                    case (int)OperacionG.Transferir:
                         correcto = Transferencia();
                         break;
-                    case 5:
+                    case (int)OperacionG.Estado:
                         correcto = CambiarEstado();
                         break;
-                    case 4:
+                    case (int)OperacionG.Retirar:
                         correcto = Retiro();
                         break;
-                    case 9:
+                    case (int)OperacionG.Cambiar:
                         correcto = SetPassWord();
                         break;
-                    case 10:
+                    case (int)OperacionG.CambiarA:
                         correcto = SetPassworGenericoAutomatico();
                         break;
 

@@ -73,13 +73,13 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             {
                 switch (grupoS.tipoOperacion)
                 {
-                    case 1:
+                    case GrupoSistema.AGREGAR:
                         gruposAAgregar.AddGrupoSistema(grupoS);
                         break;
-                    case -1:
+                    case GrupoSistema.ELIMINAR:
                         gruposAEliminar.AddGrupoSistema(grupoS);
                         break;
-                    case 0:
+                    case GrupoSistema.NADA:
                         //como finalmente no se modifica nada no se hace
                         break;
                     default:
@@ -276,9 +276,9 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                     }
                     catch (Exception ex)
                     {
-                        // Logs the failure under the "grupos" context with operation code 8. The
+                        // Logs the failure under the "grupos" context as MODIFICARGRUPO. The
                         // message itself shows the numeric operation, not a word.
-                        Util.Preparar_resultadoOperacion(true, ex.Message, nombreSistema, codigoU, 8, "grupos");
+                        Util.Preparar_resultadoOperacion(true, ex.Message, nombreSistema, codigoU, TiposOperaciones.MODIFICARGRUPO, "grupos");
                         mensajeError = string.Format("No se pudo {0} el usuario: {1} del grupo: {2} debido a: {3} \n", operacion, codigoU, listaGrupos.grupos[iGrupo].descripcion, ex.Message);
                     }
                 }

@@ -82,13 +82,13 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             {
                 switch (tg.tipoOperacion)
                 {
-                    case 1://insertar
+                    case GrupoSistema.AGREGAR://insertar
                         GruposT.AddGrupoSistema(tg);
                         break;
-                    case -1://borrar
+                    case GrupoSistema.ELIMINAR://borrar
                         GruposF.AddGrupoSistema(tg);
                         break;
-                    case 0: //actualizar no es posible
+                    case GrupoSistema.NADA: //actualizar no es posible
                         break;
                     default:
                         throw new Exception("error de programacion");
@@ -97,10 +97,10 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
             // Removals run before additions. Without a caller's transaction, each call commits on
             // its own, so a failed addition batch does not undo removals already committed.
-            string errorB = this.OperacionUsuarioGrupo(-1, codigoU, GruposF, conOriginal, txsqlOriginal);
+            string errorB = this.OperacionUsuarioGrupo((int)Util.TipoOperacionG.Eliminar, codigoU, GruposF, conOriginal, txsqlOriginal);
             // Error texts are concatenated. When both calls return null, the result is an empty
             // string, not null.
-            errorB += this.OperacionUsuarioGrupo(1, codigoU, GruposT, conOriginal, txsqlOriginal);
+            errorB += this.OperacionUsuarioGrupo((int)Util.TipoOperacionG.Agregar, codigoU, GruposT, conOriginal, txsqlOriginal);
 
             return errorB;
         }
@@ -221,12 +221,12 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 for (cont = 0; cont < listaGrupos.grupos.Count; cont++)
                 {
                     SqlCommand eSQL = null;
-                    if (operacion == 1)
+                    if (operacion == (int)Util.TipoOperacionG.Agregar)
                     {
                         eSQL = new SqlCommand("spInsUsuarioAgrupo");
                     }
 
-                    if (operacion == -1)
+                    if (operacion == (int)Util.TipoOperacionG.Eliminar)
                     {
                         eSQL = new SqlCommand("spDelGUWCFUsuarioGrupos");
                     }
@@ -255,7 +255,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                     this.txsql.Rollback();
                 }
 
-                Util.Preparar_resultadoOperacion(true, e.Message, this.nombreSistema, codigoU, 8, "grupos");
+                Util.Preparar_resultadoOperacion(true, e.Message, this.nombreSistema, codigoU, TiposOperaciones.MODIFICARGRUPO, "grupos");
                 // The operation appears as its number, 1 or -1. The group appears through its
                 // ToString, and cont points at the group that failed.
                 errores += string.Format("No se pudo {0} el usuario: {1} del grupo: {2} debido a: {3} \n", operacion, codigoU, listaGrupos.grupos[cont], e.Message);

@@ -64,10 +64,10 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             if (!string.IsNullOrEmpty(errorCreacion))
                 throw new Exception(errorCreacion);
 
-            // Every group is marked with operation 1 before it is passed on, because a new user
+            // Every group is marked with AGREGAR before it is passed on, because a new user
             // has no existing memberships to keep or remove.
             for (int i = 0; i < gruposInternosSieweb.grupos.Count; i++ )
-                gruposInternosSieweb.grupos[i].tipoOperacion = 1;
+                gruposInternosSieweb.grupos[i].tipoOperacion = GrupoSistema.AGREGAR;
 
             errorCreacion = ModificarGrupos(codigo, gruposInternosSieweb.GetGruposSistema(nombreSistema));
             if (!string.IsNullOrEmpty(errorCreacion))
@@ -253,7 +253,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             }
             catch (Exception e)
             {
-                Util.Preparar_resultadoOperacion(true, e.Message, nombreSistema, codigoU, 7, "HORARIOS");
+                Util.Preparar_resultadoOperacion(true, e.Message, nombreSistema, codigoU, TiposOperaciones.MODIFICARHORARIO, "HORARIOS");
                 return string.Format("No se pudo realizar la operacion de cambio de horario debido a: {0} \n", e.Message);
 
             }

@@ -372,7 +372,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             String nombreSistema, String UsuCodigo, Int32 TipoOperacion, String contexto)
         {
             //Si TipoOperacion=0 no se adiciona nada al resultado de la operación.
-            if (TipoOperacion == 0)
+            if (TipoOperacion == TiposOperaciones.OTRAS)
             {
                 return;
             }
