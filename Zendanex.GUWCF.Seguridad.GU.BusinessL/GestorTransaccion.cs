@@ -140,12 +140,12 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
             try
             {
-                GestorPadre gestorAD = new GestionAD();
-                resultado = gestorAD.ModificarHorario(codigoU, horarioU);
-                gestorAD = new GestionBDSieweb();
-                resultado &= gestorAD.ModificarHorario(codigoU, horarioU);
-                gestorAD = new GestionBD();
-                resultado &= gestorAD.ModificarHorario(codigoU, horarioU);
+                GestorPadre gestor = new GestionAD();
+                resultado = gestor.ModificarHorario(codigoU, horarioU);
+                gestor = new GestionBDSieweb();
+                resultado &= gestor.ModificarHorario(codigoU, horarioU);
+                gestor = new GestionBD();
+                resultado &= gestor.ModificarHorario(codigoU, horarioU);
             }
             catch (Exception ex)
             {
@@ -174,18 +174,18 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 // Each system receives only the groups filtered by its own NombreSistema from
                 // gruposU. These updates are not transactional: a failure in a later system does
                 // not undo the earlier ones.
-                GestorPadre gestorAD = new GestionAD();
+                GestorPadre gestor = new GestionAD();
                 GruposSistema grupos = new GruposSistema();
-                grupos.AddGruposSistema(gruposU.GetGruposSistemaList(gestorAD.NombreSistema));
-                resultado = gestorAD.ModificarGrupos(codigoU, grupos);
-                gestorAD = new GestionBDSieweb();
+                grupos.AddGruposSistema(gruposU.GetGruposSistemaList(gestor.NombreSistema));
+                resultado = gestor.ModificarGrupos(codigoU, grupos);
+                gestor = new GestionBDSieweb();
                 grupos = new GruposSistema();
-                grupos.AddGruposSistema(gruposU.GetGruposSistemaList(gestorAD.NombreSistema));
-                resultado &= gestorAD.ModificarGrupos(codigoU, grupos);
-                gestorAD = new GestionBD();
+                grupos.AddGruposSistema(gruposU.GetGruposSistemaList(gestor.NombreSistema));
+                resultado &= gestor.ModificarGrupos(codigoU, grupos);
+                gestor = new GestionBD();
                 grupos = new GruposSistema();
-                grupos.AddGruposSistema(gruposU.GetGruposSistemaList(gestorAD.NombreSistema));
-                resultado &= gestorAD.ModificarGrupos(codigoU, grupos);
+                grupos.AddGruposSistema(gruposU.GetGruposSistemaList(gestor.NombreSistema));
+                resultado &= gestor.ModificarGrupos(codigoU, grupos);
             }
             catch (Exception ex)
             {
@@ -542,12 +542,12 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             GestorPadre gestorSWeb = new GestionBDSieweb();
 
             bool resultadoAD = gestorAD.ExisteUsuario(codigoU);
-            bool resultadoSqlSever = gestorSQL.ExisteUsuario(codigoU);
+            bool resultadoSqlServer = gestorSQL.ExisteUsuario(codigoU);
             bool resultadoSWeb = gestorSWeb.ExisteUsuario(codigoU);
 
             // When the user is missing from any system, the per-system result is logged, but only
             // if doLog is set. An empty code counts as not existing and skips all lookups.
-            if (resultadoAD && resultadoSqlSever!= false && resultadoSWeb)
+            if (resultadoAD && resultadoSqlServer!= false && resultadoSWeb)
             {
                 return true;
             }
@@ -557,7 +557,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 {
                     string mensaje = "\nEl usario " + ((resultadoAD) ? "Si" : "NO") + " existe en " + gestorAD.NombreSistema;
                     mensaje += "\nEl usario " + ((resultadoSWeb) ? "Si" : "NO") + " existe en " + gestorSWeb.NombreSistema;
-                    mensaje += "\nEl usario " + ((resultadoSqlSever) ? "Si" : "NO") + " existe en " + gestorSQL.NombreSistema;
+                    mensaje += "\nEl usario " + ((resultadoSqlServer) ? "Si" : "NO") + " existe en " + gestorSQL.NombreSistema;
                     Util.Preparar_resultadoOperacion(false, mensaje, contexto, codigoU, (int)GestorPadre.OperacionG.NVDecir, contexto);
                 }
                 return false;

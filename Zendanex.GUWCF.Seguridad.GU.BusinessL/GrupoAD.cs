@@ -43,19 +43,18 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         /// </summary>
         public static string GetDC(string domainDA)
         {
-            string ConnectionString = string.Empty;
-            int tam = domainDA.Split('.').Length;
-            string[] reserva = new string[tam];
-            reserva = domainDA.Split('.');
+            string resul = string.Empty;
+            string[] unidades = domainDA.Split('.');
+            int tam = unidades.Length;
             for (int i = 0; i < tam; i++)
             {
-                ConnectionString += "DC=" + reserva[i];
+                resul += "DC=" + unidades[i];
                 if (i != tam - 1)
                 {
-                    ConnectionString += ",";
+                    resul += ",";
                 }
             }
-            return ConnectionString;
+            return resul;
         }
 
 
@@ -105,9 +104,9 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
             if (string.IsNullOrEmpty(codigoU))
             {
-            DirectoryEntry yahoo = new DirectoryEntry(stringC, userAdmin, userPassAdmin, AuthenticationTypes.Secure);
+            DirectoryEntry entradaDirectorio = new DirectoryEntry(stringC, userAdmin, userPassAdmin, AuthenticationTypes.Secure);
 
-            DirectorySearcher _search = new DirectorySearcher(yahoo);
+            DirectorySearcher _search = new DirectorySearcher(entradaDirectorio);
             if (filtroTAG == null)
             {
                 filtroTAG = "grupos";
@@ -135,19 +134,19 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
                     string selResult = results[i].Path.ToString();
 
-                    int inicio, contador;
+                    int inicio, fin;
 
                     // The name is read from the first "CN=" or "OU=" part of the path, up to the
                     // first comma. A path with no "=" makes the whole call return null.
                     inicio = selResult.IndexOf("=", 1);
-                    contador = selResult.IndexOf(",", 1);
+                    fin = selResult.IndexOf(",", 1);
                     if (-1 == inicio)
                     {
                         return null;
                     }
                     grupoS = new GrupoSistema();
-                    grupoS.codigo = (selResult.Substring(inicio + 1, (contador - inicio) - 1));
-                    grupoS.descripcion = (selResult.Substring(inicio + 1, (contador - inicio) - 1));
+                    grupoS.codigo = (selResult.Substring(inicio + 1, (fin - inicio) - 1));
+                    grupoS.descripcion = (selResult.Substring(inicio + 1, (fin - inicio) - 1));
                     grupoS.tipoSistema = (nombreSistema);
                     listaGrupo.Add(grupoS);
                 }
@@ -163,7 +162,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 // The results, the searcher and the entry hold directory handles until disposed.
                 results.Dispose();
                 _search.Dispose();
-                yahoo.Dispose();
+                entradaDirectorio.Dispose();
             }
 
             return gruposS;
@@ -193,17 +192,15 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             {
                 using (PrincipalContext contexto = new PrincipalContext(ContextType.Domain, domain, conexion, userAdmin, userPassAdmin))
                 {
-                    UserPrincipal yo = new UserPrincipal(contexto);
-                    yo = UserPrincipal.FindByIdentity(contexto, login);
+                    UserPrincipal usuario = UserPrincipal.FindByIdentity(contexto, login);
 
-                    PrincipalSearchResult<Principal> grupos = yo.GetGroups();
+                    PrincipalSearchResult<Principal> grupos = usuario.GetGroups();
 
 
-                    foreach (GroupPrincipal group1 in grupos)
+                    foreach (GroupPrincipal grupo in grupos)
                     {
 
-                        DirectoryEntry de = new DirectoryEntry();
-                        de = (DirectoryEntry)group1.GetUnderlyingObject();
+                        DirectoryEntry de = (DirectoryEntry)grupo.GetUnderlyingObject();
                         // Only security groups of global scope are kept. Groups without
                         // isCriticalSystemObject throw on Value and are added by the catch below.
                         if (de.Properties["groupType"].Value.ToString() == "-2147483646")
@@ -216,8 +213,8 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
                                     GrupoSistema grupoS = new GrupoSistema();
 
-                                    grupoS.codigo = group1.Name;
-                                    grupoS.descripcion = group1.Name;
+                                    grupoS.codigo = grupo.Name;
+                                    grupoS.descripcion = grupo.Name;
                                     grupoS.tipoSistema = nombreSistema;
 
                                     gruposS.grupos.Add(grupoS);
@@ -227,8 +224,8 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                             {
                                 GrupoSistema grupoS = new GrupoSistema();
 
-                                grupoS.codigo = group1.Name;
-                                grupoS.descripcion = group1.Name;
+                                grupoS.codigo = grupo.Name;
+                                grupoS.descripcion = grupo.Name;
                                 grupoS.tipoSistema = nombreSistema;
 
                                 gruposS.grupos.Add(grupoS);
@@ -262,7 +259,6 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 {
                     try
                     {
-                        group = new GroupPrincipal(contexto);
                         group = GroupPrincipal.FindByIdentity(contexto, IdentityType.SamAccountName, listaGrupos.grupos[iGrupo].codigo);
                         if (operacion == (int)Util.TipoOperacionG.Agregar)
                         {

@@ -73,8 +73,8 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         /// <returns>string</returns>
         public string ModificarGrupos(string codigoU, GruposSistema gruposU, SqlConnection conOriginal, SqlTransaction txsqlOriginal)
         {
-            GruposSistema GruposT = new GruposSistema();
-            GruposSistema GruposF = new GruposSistema();
+            GruposSistema gruposAAgregar = new GruposSistema();
+            GruposSistema gruposAEliminar = new GruposSistema();
 
             // The operation code decides the work: 1 adds, -1 removes and 0 is skipped. Any other
             // value throws before any database call, so nothing is changed.
@@ -83,10 +83,10 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 switch (tg.tipoOperacion)
                 {
                     case GrupoSistema.AGREGAR://insertar
-                        GruposT.AddGrupoSistema(tg);
+                        gruposAAgregar.AddGrupoSistema(tg);
                         break;
                     case GrupoSistema.ELIMINAR://borrar
-                        GruposF.AddGrupoSistema(tg);
+                        gruposAEliminar.AddGrupoSistema(tg);
                         break;
                     case GrupoSistema.NADA: //actualizar no es posible
                         break;
@@ -97,10 +97,10 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
             // Removals run before additions. Without a caller's transaction, each call commits on
             // its own, so a failed addition batch does not undo removals already committed.
-            string errorB = this.OperacionUsuarioGrupo((int)Util.TipoOperacionG.Eliminar, codigoU, GruposF, conOriginal, txsqlOriginal);
+            string errorB = this.OperacionUsuarioGrupo((int)Util.TipoOperacionG.Eliminar, codigoU, gruposAEliminar, conOriginal, txsqlOriginal);
             // Error texts are concatenated. When both calls return null, the result is an empty
             // string, not null.
-            errorB += this.OperacionUsuarioGrupo((int)Util.TipoOperacionG.Agregar, codigoU, GruposT, conOriginal, txsqlOriginal);
+            errorB += this.OperacionUsuarioGrupo((int)Util.TipoOperacionG.Agregar, codigoU, gruposAAgregar, conOriginal, txsqlOriginal);
 
             return errorB;
         }
@@ -191,7 +191,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         {
             string errores = null;
             int cont = 0;
-            bool local = true;
+            bool transaccionExterna = true;
             SqlTransaction txLocal;
             SqlConnection conLocal;
             // Both the connection and the transaction must be supplied to join the caller's work.
@@ -204,13 +204,13 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             else
             {
                 // Otherwise this method opens the shared connection and owns a new transaction.
-                // Local set to false marks that ownership for the commit, rollback and close
-                // below.
+                // transaccionExterna set to false marks that ownership for the commit, rollback and
+                // close below.
                 this.con.Open();
                 conLocal = this.con;
                 this.txsql = this.con.BeginTransaction();
                 txLocal = this.txsql;
-                local = false;
+                transaccionExterna = false;
             }
 
             try
@@ -243,14 +243,14 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                     eSQL.ExecuteNonQuery();
                 }
 
-                if (!local)
+                if (!transaccionExterna)
                 {
                     this.txsql.Commit();
                 }
             }
             catch (Exception e)
             {
-                if (!local)
+                if (!transaccionExterna)
                 {
                     this.txsql.Rollback();
                 }
@@ -264,7 +264,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             {
                 // The connection is closed only when this method opened it. A caller's connection
                 // stays open.
-                if (!local)
+                if (!transaccionExterna)
                 {
                     this.txsql.Dispose();
                     this.con.Close();

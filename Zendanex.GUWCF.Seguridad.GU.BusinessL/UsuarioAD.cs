@@ -213,7 +213,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         /// </summary>
         private bool Creacion(DatosUsuario datosU, bool isInterno)
         {
-            string vconInfo = null;
+            string errorGrupos = null;
             try
             {
                 // These three fields must be set before any directory call, so that RollBack knows
@@ -282,22 +282,22 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                     // A non-null return is an error message from the group assignment. It is
                     // rethrown so the catch block can mark the half-finished creation for
                     // rollback.
-                    vconInfo = grupoAD.AddUsuarioGrupo(datosU.CodigoUsuario, datosU.Grupos.GetGruposSistema(nombreSistema));
-                    if (vconInfo != null)
+                    errorGrupos = grupoAD.AddUsuarioGrupo(datosU.CodigoUsuario, datosU.Grupos.GetGruposSistema(nombreSistema));
+                    if (errorGrupos != null)
                     {
-                        throw new Exception(vconInfo);
+                        throw new Exception(errorGrupos);
                     }
                 }
             }
             catch (Exception e)
             {
-                // When vconInfo is set, the account was already saved and only the group
+                // When errorGrupos is set, the account was already saved and only the group
                 // assignment failed. errorInterno is cleared so that RollBack still deletes the
                 // account that was created.
                 errorInterno = true;
-                // Exceptions thrown before Save leave vconInfo null and errorInterno true, so
+                // Exceptions thrown before Save leave errorGrupos null and errorInterno true, so
                 // RollBack does nothing.
-                if (vconInfo != null)
+                if (errorGrupos != null)
                 {
                     errorInterno = false;
                 }
@@ -636,11 +636,9 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             string resul = string.Empty;
             string[] dcunidades = domainDA.Split(new char[] { '.' });
             int cantidad = dcunidades.Length;
-            string[] unidades = new string[cantidad];
-            unidades = domainDA.Split(new char[] { '.' });
             for (int i = 0; i < cantidad; i++)
             {
-                resul += "DC=" + unidades[i];
+                resul += "DC=" + dcunidades[i];
                 if (i != cantidad - 1)
                 {
                     resul += ",";

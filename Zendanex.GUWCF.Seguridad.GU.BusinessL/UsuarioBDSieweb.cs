@@ -15,7 +15,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         const int BLOQUEADO = 1;
 
         string idEmpleado, nombreSistema;
-        string codigo, contrasena, contrasena2, nombre, apellidos;
+        string codigo, contrasena, contrasenaEncriptada, nombre, apellidos;
         DateTime? caducidad;
         int? cambioContrasena, bloqueado;
         string cambioDias;
@@ -51,7 +51,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
             cEncriptar enc = new cEncriptar();
             // Only the encrypted value is sent, and it goes to both password parameters.
-            contrasena2 = enc.Encriptar(contrasena);
+            contrasenaEncriptada = enc.Encriptar(contrasena);
             SqlCommand sql = DefComandos(true);
             sql.Connection = con;
             sql.Transaction = txsql;
@@ -633,8 +633,8 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
             if (iscreacion)
             {
-                sql.Parameters.Add("@UsuContrasena", SqlDbType.VarChar, 50).Value = contrasena2 == null ? Convert.DBNull : contrasena2;
-                sql.Parameters.Add("@UsuContrasena2", SqlDbType.VarChar, 50).Value = contrasena2 == null ? Convert.DBNull : contrasena2;
+                sql.Parameters.Add("@UsuContrasena", SqlDbType.VarChar, 50).Value = contrasenaEncriptada == null ? Convert.DBNull : contrasenaEncriptada;
+                sql.Parameters.Add("@UsuContrasena2", SqlDbType.VarChar, 50).Value = contrasenaEncriptada == null ? Convert.DBNull : contrasenaEncriptada;
                 sql.Parameters.Add("@UsuNombre", SqlDbType.VarChar, 50).Value = nombre == null ? Convert.DBNull : nombre;
                 sql.Parameters.Add("@USUidentificacion", SqlDbType.VarChar, 20).Value = idEmpleado == null ? Convert.DBNull : idEmpleado;
             }

@@ -104,28 +104,28 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             {
                 string strCaracteresMayusculas = (strMayusculas == null ? "QWERTYUIOPASDFGHJKLÑZXCVBNMÉÚÍÓÁ" : strMayusculas);
                 string strCaracteresMinusculas = (strMinusculas == null ? "qwertyuiopasdfghjklñzxcvbnméúíóá" : strMinusculas);
-                string strCaracteresEnocadenaIndeseados = (strCaracteresEspeciales == null ? " +-*/" : strCaracteresEspeciales);
+                string strCaracteresEspecialesPermitidos = (strCaracteresEspeciales == null ? " +-*/" : strCaracteresEspeciales);
 
-                char[] arrNumerosIndeseados = "1234567890".ToCharArray();
-                char[] arrSoloAlfabetoIndeseado = (strCaracteresMayusculas + strCaracteresMinusculas + strCaracteresEnocadenaIndeseados).ToCharArray();
+                char[] arrNumeros = "1234567890".ToCharArray();
+                char[] arrAlfabetoPermitido = (strCaracteresMayusculas + strCaracteresMinusculas + strCaracteresEspecialesPermitidos).ToCharArray();
                 char[] arreglo = cadena.ToCharArray();
                 bool existenumero = false;
                 bool existeletra = false;
                 bool existeotro = false;
                 for (int i = 0; i <= cadena.Length - 1; i++)
                 {
-                    existeotro = existeotro || (Array.IndexOf(arrSoloAlfabetoIndeseado, arreglo[i]) < 0 && Array.IndexOf(arrNumerosIndeseados, arreglo[i]) < 0);
-                    for (int j = 0; j <= arrSoloAlfabetoIndeseado.Length - 1; j++)
+                    existeotro = existeotro || (Array.IndexOf(arrAlfabetoPermitido, arreglo[i]) < 0 && Array.IndexOf(arrNumeros, arreglo[i]) < 0);
+                    for (int j = 0; j <= arrAlfabetoPermitido.Length - 1; j++)
                     {
-                        if (arrSoloAlfabetoIndeseado[j] == arreglo[i])
+                        if (arrAlfabetoPermitido[j] == arreglo[i])
                         {
                             existeletra = true;
                         }
 
                     }
-                    for (int j = 0; j <= arrNumerosIndeseados.Length - 1; j++)
+                    for (int j = 0; j <= arrNumeros.Length - 1; j++)
                     {
-                        if (arrNumerosIndeseados[j] == arreglo[i])
+                        if (arrNumeros[j] == arreglo[i])
                         {
                             existenumero = true;
                         }

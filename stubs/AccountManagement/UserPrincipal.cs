@@ -72,8 +72,6 @@ namespace System.DirectoryServices.AccountManagement
     {
         private readonly PrincipalCollection members = new PrincipalCollection();
 
-        public GroupPrincipal(PrincipalContext context) : base(context, "group") { }
-
         internal GroupPrincipal(PrincipalContext context, LdapEntry entry) : base(context, "group")
         {
             this.entry = entry;
