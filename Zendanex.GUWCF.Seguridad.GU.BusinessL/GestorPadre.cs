@@ -92,7 +92,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             }
             Preparar_resultadoOperacion(error_, strMensaje, nombreSistema, codigoU);
             // Turns the error flag into a success flag for the caller.
-            error_ = (!error_ ? true : false);
+            error_ = !error_;
             return error_;
         }
 
@@ -114,7 +114,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 error_ = false;
             }
             Preparar_resultadoOperacion(error_, strMensaje, nombreSistema, codigoU);
-            error_ = (!error_ ? true : false);
+            error_ = !error_;
             return error_;
         }
 

@@ -150,7 +150,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             catch (Exception ex)
             {
                 resultado = false;
-                Util.Preparar_resultadoOperacion(true, ex.Message, contexto, codigoU, ((int)GestorPadre.OperacionG.Horario), contexto);
+                Util.Preparar_resultadoOperacion(true, ex.Message, contexto, codigoU, (int)GestorPadre.OperacionG.Horario, contexto);
             }
             finally
             {
@@ -190,7 +190,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             catch (Exception ex)
             {
                 resultado = false;
-                Util.Preparar_resultadoOperacion(true, ex.Message, contexto, codigoU, ((int)GestorPadre.OperacionG.Grupos), contexto);
+                Util.Preparar_resultadoOperacion(true, ex.Message, contexto, codigoU, (int)GestorPadre.OperacionG.Grupos, contexto);
             }
             finally
             {
@@ -433,7 +433,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                         datosU.Password = gp.Generador();
 
                         Zendanex.Framework.Security.Encryption.TripleDESEncryption s = new Zendanex.Framework.Security.Encryption.TripleDESEncryption();
-                        resultado = s.Encrypt(datosU.Password) + string.Empty;
+                        resultado = s.Encrypt(datosU.Password);
                     }
 
                     //Instancias de los gestores que crearan las transacciones
@@ -456,9 +456,9 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                     Util.Preparar_resultadoOperacion(false, identifierNotification.ToString(), contexto, datosU.CodigoUsuario, operacion, contexto);
 
                     //Agregando las transacciones de los gestores
-                    System.Transactions.Transaction.Current.EnlistDurable(identifierNotification, ((IEnlistmentNotification)gestorBD), EnlistmentOptions.EnlistDuringPrepareRequired);
-                    System.Transactions.Transaction.Current.EnlistDurable(identifierNotification, ((IEnlistmentNotification)gestorSieweb), EnlistmentOptions.EnlistDuringPrepareRequired);
-                    System.Transactions.Transaction.Current.EnlistDurable(identifierNotification, ((IEnlistmentNotification)gestorAD), EnlistmentOptions.EnlistDuringPrepareRequired);
+                    System.Transactions.Transaction.Current.EnlistDurable(identifierNotification, gestorBD, EnlistmentOptions.EnlistDuringPrepareRequired);
+                    System.Transactions.Transaction.Current.EnlistDurable(identifierNotification, gestorSieweb, EnlistmentOptions.EnlistDuringPrepareRequired);
+                    System.Transactions.Transaction.Current.EnlistDurable(identifierNotification, gestorAD, EnlistmentOptions.EnlistDuringPrepareRequired);
 
                     //Completando la transaccion
                     scope.Complete();
@@ -547,7 +547,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
             // When the user is missing from any system, the per-system result is logged, but only
             // if doLog is set. An empty code counts as not existing and skips all lookups.
-            if (resultadoAD && resultadoSqlServer!= false && resultadoSWeb)
+            if (resultadoAD && resultadoSqlServer && resultadoSWeb)
             {
                 return true;
             }

@@ -132,7 +132,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                 for (int i = 0; i < results.Count; i++)
                 {
 
-                    string selResult = results[i].Path.ToString();
+                    string selResult = results[i].Path;
 
                     int inicio, fin;
 

@@ -73,7 +73,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
             // A missing "DBConnectionString" entry throws NullReferenceException here. The
             // configured string is then passed through GetConnectionString before use.
-            this.conexion = ConfigurationManager.ConnectionStrings["DBConnectionString"].ConnectionString.ToString();
+            this.conexion = ConfigurationManager.ConnectionStrings["DBConnectionString"].ConnectionString;
 
             this.conexion = ZendanexCryptedSqlDatabase.GetConnectionString(this.conexion);
 

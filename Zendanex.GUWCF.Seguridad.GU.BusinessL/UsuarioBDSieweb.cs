@@ -31,7 +31,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
 
         public UsuarioBDSieweb(string nombreSistemaPadre)
         {
-            conexion = ConfigurationManager.ConnectionStrings["DBConnectionString"].ConnectionString.ToString();
+            conexion = ConfigurationManager.ConnectionStrings["DBConnectionString"].ConnectionString;
             conexion = ZendanexCryptedSqlDatabase.GetConnectionString(conexion);
             con = new SqlConnection(conexion);
             nombreSistema = nombreSistemaPadre;

@@ -394,8 +394,6 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             // The text form of the operation is built into both message texts.
             String Operacion = TiposOperaciones.OperationToString(TipoOperacion);
 
-            ResultadoOperacion resultado;
-
             // A context's entry is created on first use and then reused. Every message for that
             // context accumulates in the same ResultadoOperacion. The lock keeps two calls from
             // adding the same new context.
@@ -428,10 +426,6 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                           (String.IsNullOrEmpty(UsuCodigo) ?
                           null : (" PARA EL USUARIO: " + UsuCodigo)));
                 //No se toca con EstadoOperacion: si estaba en false, debe quedar en false.
-                resultado = (ResultadoOperacion)resultadoOperacion[contexto];
-                // Self-assignment that leaves EstadoOperacion unchanged, so a success never clears
-                // an earlier error in the same context.
-                resultado.EstadoOperacion = resultado.EstadoOperacion;
             }
 
             ((ResultadoOperacion)resultadoOperacion[contexto]).AddMensajes(mensajes);
@@ -565,7 +559,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                         + mensaje.tipoMensaje + " " + mensaje.sistema + " " + mensaje.excepcionGenerada
                         + "\n";
                     // One "Error" message in any context turns the summary into a Warning entry.
-                    estado = estado && ((mensaje.tipoMensaje == "Error") ? false : true);
+                    estado = estado && mensaje.tipoMensaje != "Error";
                 }
             }
 
