@@ -20,8 +20,8 @@ namespace PelvoVex.Librerias
 		{	
 			try
 			{							
-				ZipOutputStream tmrZip = new ZipOutputStream(File.Create(strOutputFile)); 				
-				tmrZip.SetLevel(9); // compression level
+				ZipOutputStream zip = new ZipOutputStream(File.Create(strOutputFile)); 				
+				zip.SetLevel(9); // compression level
 
 				foreach (string item in strFilenames)
 				{					
@@ -30,19 +30,19 @@ namespace PelvoVex.Librerias
 					byte[] buffer = new byte[fil.Length];
 					fil.Read(buffer,0,buffer.Length);
 					ZipEntry entry = new ZipEntry(Path.GetFileName(item));
-					tmrZip.PutNextEntry(entry);
+					zip.PutNextEntry(entry);
 
-					tmrZip.Write(buffer,0,buffer.Length);
+					zip.Write(buffer,0,buffer.Length);
 					fil.Close();
 				}
 
-				tmrZip.Finish();
-				tmrZip.Close();
+				zip.Finish();
+				zip.Close();
 				
 			}
 			catch(Exception exc)
 			{
-				throw new Exception("Error: Al realizar compresión de Archivos... \n" + exc.Message.ToString());
+				throw new Exception("Error: Al realizar compresión de Archivos... \n" + exc.Message);
 			}
 		}
 
@@ -50,10 +50,10 @@ namespace PelvoVex.Librerias
 		{			
 			try
 			{				
-				ZipInputStream tmrZip = new ZipInputStream(File.OpenRead(strFilename));				
+				ZipInputStream zip = new ZipInputStream(File.OpenRead(strFilename));				
 
 				ZipEntry theEntry;
-				while ((theEntry = tmrZip.GetNextEntry()) != null)
+				while ((theEntry = zip.GetNextEntry()) != null)
 				{
 					int size = 2048;
 					byte[] data = new byte[2048];
@@ -73,7 +73,7 @@ namespace PelvoVex.Librerias
 					FileStream fil = File.Create(strDestino);
 					while (true)
 					{
-						size = tmrZip.Read(data, 0, data.Length);
+						size = zip.Read(data, 0, data.Length);
 						if (size > 0) 
 						{
 							fil.Write(data,0,size);
@@ -86,7 +86,7 @@ namespace PelvoVex.Librerias
 					fil.Close();
 				}
 
-				tmrZip.Close();				
+				zip.Close();				
 			}
 			catch (Exception ex)
 			{

@@ -41,22 +41,22 @@ namespace PelvoVex.Librerias
 			string[] cie = {"CIENTO","DOSCIENTOS","TRESCIENTOS","CUATROCIENTOS","QUINIENTOS","SEISCIENTOS","SETECIENTOS","OCHOCIENTOS","NOVECIENTOS"};
 
 			string Moneda = string.Empty;
-			string tmpNum="",number="",Numero="";
+			string strMilesMillones="",number="",Numero="";
 
-			tmpNum = strNumero.Substring(0,3);
-			string mmm = strNumero.Substring(3,3);
-			string mmmm = strNumero.Substring(6,3);
-			string mmmmm = strNumero.Substring(9,3);
+			strMilesMillones = strNumero.Substring(0,3);
+			string strMillones = strNumero.Substring(3,3);
+			string strMiles = strNumero.Substring(6,3);
+			string strUnidades = strNumero.Substring(9,3);
 
 
-			for (int jj=1; jj <= 4; jj ++)
+			for (int grupo=1; grupo <= 4; grupo ++)
 			{
-				switch (jj) 
+				switch (grupo) 
 				{
-					case 1: number = tmpNum; if (tmpNum.CompareTo("001") > 0) { Moneda = "MIL ";} break;
-					case 2: number = mmm; if (mmm.CompareTo("001") > 0 || tmpNum.CompareTo("000") > 0) { Moneda = "MILLONES ";} else { Moneda = ""; } break;
-					case 3: number = mmmm; 
-						if (decimal.Parse(mmmm) > 1) 
+					case 1: number = strMilesMillones; if (strMilesMillones.CompareTo("001") > 0) { Moneda = "MIL ";} break;
+					case 2: number = strMillones; if (strMillones.CompareTo("001") > 0 || strMilesMillones.CompareTo("000") > 0) { Moneda = "MILLONES ";} else { Moneda = ""; } break;
+					case 3: number = strMiles; 
+						if (decimal.Parse(strMiles) > 1) 
 						{
 							Moneda = "MIL ";
 						}
@@ -64,12 +64,12 @@ namespace PelvoVex.Librerias
 						{ 
 							Moneda = "";
 						} break;
-					case 4: number = mmmmm; Moneda = "PESOS M/Cte."; break;
+					case 4: number = strUnidades; Moneda = "PESOS M/Cte."; break;
 				}
 
 				if (number != "") 
 				{										
-					switch (jj) 
+					switch (grupo) 
 					{
 						case 3:							
 							if (number.CompareTo("001") == 0) 
@@ -152,7 +152,7 @@ namespace PelvoVex.Librerias
 					{
 						decena = ""; 
 					}
-					if (intUnidad > 0 && (jj == 4 || number.CompareTo("001") != 0))
+					if (intUnidad > 0 && (grupo == 4 || number.CompareTo("001") != 0))
 						unidad = uni[intUnidad - 1] + " "; 
 					else 
 						unidad = "";					

@@ -44,7 +44,7 @@ namespace PelvoVex.Librerias
 			}
 			catch(Exception exc)
 			{
-				throw new Exception("Error: Al realizar encripción de Archivos... \n" + exc.Message.ToString());
+				throw new Exception("Error: Al realizar encripción de Archivos... \n" + exc.Message);
 			}
 			finally{
 				if(msExport!=null)

@@ -62,7 +62,7 @@ namespace WSVerificarEstadoUsuario
             {
                 // Errors are logged rather than rethrown so the service still starts and the timer
                 // still gets enabled.
-                this.eventLog1.WriteEntry("Error en " + e.Source.ToString() + ": " + e.ToString(), EventLogEntryType.Error);
+                this.eventLog1.WriteEntry("Error en " + e.Source + ": " + e.ToString(), EventLogEntryType.Error);
             }
             // The timer is enabled only after the first check finishes, so the first tick comes
             // one full interval after startup.

@@ -72,12 +72,12 @@ namespace Zendanex.Framework.Security.Encryption
             CspParameters csp = new CspParameters();
             csp.KeyContainerName = containerName;
             RSACryptoServiceProvider RSA = new RSACryptoServiceProvider(csp);
-            String publicKey = RSA.ToXmlString(includePrivateKey);
+            String XMLKey = RSA.ToXmlString(includePrivateKey);
             if (File.Exists(fileNamePath))
                 File.Delete(fileNamePath);
 
             StreamWriter KeyXmlWriter = File.CreateText(fileNamePath);
-            KeyXmlWriter.WriteLine(publicKey);
+            KeyXmlWriter.WriteLine(XMLKey);
             KeyXmlWriter.Close();
         }
         /// <summary>

@@ -59,7 +59,6 @@ namespace Zendanex.Framework.Security.Encryption
                 fsOut.SetLength(0);
                 byte[] bin = new byte[1000000];
 
-                long rdlen = fsIn.Length;
                 int len;
                 // Create variables to help with read and write.
                 TripleDES algEncr = new TripleDESCryptoServiceProvider();
@@ -94,7 +93,7 @@ namespace Zendanex.Framework.Security.Encryption
             }
             catch (Exception ex)
             {
-                throw new Exception("Error: Al realizar encripción del archivo... \n" + ex.Message.ToString());
+                throw new Exception("Error: Al realizar encripción del archivo... \n" + ex.Message);
             }
             finally
             {
@@ -114,7 +113,7 @@ namespace Zendanex.Framework.Security.Encryption
         {
             FileStream fsIn = null, fsOut = null;
             //Arreglo donde se guardará el archivo desencriptado temporalmente
-            CryptoStream cryptStreamEncr = null;
+            CryptoStream cryptStreamDecr = null;
             try
             {
                 fsIn = new FileStream(fileIn, FileMode.Open,
@@ -125,16 +124,15 @@ namespace Zendanex.Framework.Security.Encryption
                 fsOut.SetLength(0);
                 byte[] bin = new byte[100];
 
-                long rdlen = fsIn.Length;
                 int len;
 
-                TripleDES algEncr = new TripleDESCryptoServiceProvider();
+                TripleDES algDecr = new TripleDESCryptoServiceProvider();
                 //Desencriptador usado en la encripción
-                ICryptoTransform decrypt = algEncr.CreateDecryptor(desKey, desIV);
+                ICryptoTransform decrypt = algDecr.CreateDecryptor(desKey, desIV);
                 //Stream que carga el Cryptstream con Crypto TransformMethod te el cryptstream
                 //de la cabida de llamar el metodo write que es el que realiza la escritura
                 //en el output fileStream. Este método desencripta.
-                cryptStreamEncr = new
+                cryptStreamDecr = new
                   CryptoStream(fsOut, decrypt, CryptoStreamMode.Write);
 
                 while (true)
@@ -145,7 +143,7 @@ namespace Zendanex.Framework.Security.Encryption
 
                     if (len >= 0)
                     {
-                        cryptStreamEncr.Write(bin, 0, len);
+                        cryptStreamDecr.Write(bin, 0, len);
                         if (len == 0)
                         {
                             break;
@@ -157,7 +155,7 @@ namespace Zendanex.Framework.Security.Encryption
                     }
                 }
                 // El ultimo bloque se descifra aqui, para que un relleno invalido llegue al llamador.
-                cryptStreamEncr.FlushFinalBlock();
+                cryptStreamDecr.FlushFinalBlock();
             }
             catch (Exception ex)
             {
@@ -165,9 +163,9 @@ namespace Zendanex.Framework.Security.Encryption
             }
             finally
             {
-                if (cryptStreamEncr != null)
+                if (cryptStreamDecr != null)
                 {
-                    try { cryptStreamEncr.Close(); }
+                    try { cryptStreamDecr.Close(); }
                     catch { }
                 }
                 if (fsIn != null) fsIn.Close();
@@ -215,8 +213,7 @@ namespace Zendanex.Framework.Security.Encryption
             tdes.Key = desKey;
             tdes.Mode = CipherMode.ECB;
             ICryptoTransform decrypt = tdes.CreateDecryptor();
-            byte[] memObj;
-            memObj = decrypt.TransformFinalBlock(ObjData, 0, ObjData.Length);
+            byte[] memObj = decrypt.TransformFinalBlock(ObjData, 0, ObjData.Length);
             MemoryStream ms = new MemoryStream(memObj);
 
             try
