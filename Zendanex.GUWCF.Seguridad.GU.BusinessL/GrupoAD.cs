@@ -100,11 +100,11 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             GrupoSistema grupoS;
             // This path is only used when codigoU is empty. In that case every group or OU in the
             // domain is listed.
-            string stringC = "LDAP://" + domain + "/" + conexion;
+            string rutaLDAP = "LDAP://" + domain + "/" + conexion;
 
             if (string.IsNullOrEmpty(codigoU))
             {
-            DirectoryEntry entradaDirectorio = new DirectoryEntry(stringC, userAdmin, userPassAdmin, AuthenticationTypes.Secure);
+            DirectoryEntry entradaDirectorio = new DirectoryEntry(rutaLDAP, userAdmin, userPassAdmin, AuthenticationTypes.Secure);
 
             DirectorySearcher _search = new DirectorySearcher(entradaDirectorio);
             if (filtroTAG == null)

@@ -140,26 +140,26 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             this.AsignacionDatos(datosU, true);
             this.con.Open();
             this.txsql = this.con.BeginTransaction();
-            SqlCommand selCommand = new SqlCommand("spUpdGUWCFUsuarioEmpleadoTransferencia");
-            selCommand.CommandType = CommandType.StoredProcedure;
+            SqlCommand command = new SqlCommand("spUpdGUWCFUsuarioEmpleadoTransferencia");
+            command.CommandType = CommandType.StoredProcedure;
 
-            selCommand.Parameters.Add("@USUEMPIdEmpleado", SqlDbType.VarChar, 20).Value = this.idEmpleado == null ? Convert.DBNull : this.idEmpleado;
-            selCommand.Parameters.Add("@USUEMPTipoRegistro", SqlDbType.Int).Value = this.tipoRegistro == null ? Convert.DBNull : Convert.ToInt16(this.tipoRegistro);
-            selCommand.Parameters.Add("@USUEMPIdEstadoEmpleado", SqlDbType.VarChar, 1).Value = this.idEstadoEmpleado == null ? Convert.DBNull : this.idEstadoEmpleado;
-            selCommand.Parameters.Add("@USUEMPCambioCargo", SqlDbType.VarChar, 1).Value = this.cambioCargo == null ? Convert.DBNull : this.cambioCargo;
-            selCommand.Parameters.Add("@USUEMPMacroProceso", SqlDbType.VarChar, 5).Value = this.macroProceso == null ? Convert.DBNull : this.macroProceso;
-            selCommand.Parameters.Add("@USUEMPMacroProcesoDescripcion", SqlDbType.VarChar, 30).Value = this.macroProcesoDescripcion == null ? Convert.DBNull : this.macroProcesoDescripcion;
-            selCommand.Parameters.Add("@USUEMPProceso", SqlDbType.VarChar, 10).Value = this.proceso == null ? Convert.DBNull : this.proceso;
-            selCommand.Parameters.Add("@USUEMPProcesoDescripcion", SqlDbType.VarChar, 30).Value = this.procesoDescr == null ? Convert.DBNull : this.procesoDescr;
-            selCommand.Parameters.Add("@USUEMPSubproceso", SqlDbType.VarChar, 5).Value = this.subpr == null ? Convert.DBNull : this.subpr;
-            selCommand.Parameters.Add("@USUEMPSubprocesoDescripcion", SqlDbType.VarChar, 30).Value = this.subprDescr == null ? Convert.DBNull : this.subprDescr;
-            selCommand.Parameters.Add("@USUEMPIdCargoServ", SqlDbType.VarChar, 6).Value = this.idCargoServ == null ? Convert.DBNull : this.idCargoServ;
-            selCommand.Parameters.Add("@USUEMPNombreCargoServ", SqlDbType.VarChar, 30).Value = this.nombreCargoServ == null ? Convert.DBNull : this.nombreCargoServ;
-            selCommand.Parameters.Add("@USUEMPEstablecimiento", SqlDbType.VarChar, 12).Value = this.establecimiento == null ? Convert.DBNull : this.establecimiento;
+            command.Parameters.Add("@USUEMPIdEmpleado", SqlDbType.VarChar, 20).Value = this.idEmpleado == null ? Convert.DBNull : this.idEmpleado;
+            command.Parameters.Add("@USUEMPTipoRegistro", SqlDbType.Int).Value = this.tipoRegistro == null ? Convert.DBNull : Convert.ToInt16(this.tipoRegistro);
+            command.Parameters.Add("@USUEMPIdEstadoEmpleado", SqlDbType.VarChar, 1).Value = this.idEstadoEmpleado == null ? Convert.DBNull : this.idEstadoEmpleado;
+            command.Parameters.Add("@USUEMPCambioCargo", SqlDbType.VarChar, 1).Value = this.cambioCargo == null ? Convert.DBNull : this.cambioCargo;
+            command.Parameters.Add("@USUEMPMacroProceso", SqlDbType.VarChar, 5).Value = this.macroProceso == null ? Convert.DBNull : this.macroProceso;
+            command.Parameters.Add("@USUEMPMacroProcesoDescripcion", SqlDbType.VarChar, 30).Value = this.macroProcesoDescripcion == null ? Convert.DBNull : this.macroProcesoDescripcion;
+            command.Parameters.Add("@USUEMPProceso", SqlDbType.VarChar, 10).Value = this.proceso == null ? Convert.DBNull : this.proceso;
+            command.Parameters.Add("@USUEMPProcesoDescripcion", SqlDbType.VarChar, 30).Value = this.procesoDescr == null ? Convert.DBNull : this.procesoDescr;
+            command.Parameters.Add("@USUEMPSubproceso", SqlDbType.VarChar, 5).Value = this.subpr == null ? Convert.DBNull : this.subpr;
+            command.Parameters.Add("@USUEMPSubprocesoDescripcion", SqlDbType.VarChar, 30).Value = this.subprDescr == null ? Convert.DBNull : this.subprDescr;
+            command.Parameters.Add("@USUEMPIdCargoServ", SqlDbType.VarChar, 6).Value = this.idCargoServ == null ? Convert.DBNull : this.idCargoServ;
+            command.Parameters.Add("@USUEMPNombreCargoServ", SqlDbType.VarChar, 30).Value = this.nombreCargoServ == null ? Convert.DBNull : this.nombreCargoServ;
+            command.Parameters.Add("@USUEMPEstablecimiento", SqlDbType.VarChar, 12).Value = this.establecimiento == null ? Convert.DBNull : this.establecimiento;
 
-            selCommand.Connection = this.con;
-            selCommand.Transaction = this.txsql;
-            selCommand.ExecuteNonQuery();
+            command.Connection = this.con;
+            command.Transaction = this.txsql;
+            command.ExecuteNonQuery();
             return true;
         }
 
@@ -175,15 +175,15 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             this.AsignacionDatos(datosU, false);
             this.con.Open();
             this.txsql = this.con.BeginTransaction();
-            SqlCommand selCommand = new SqlCommand("spUpdGUWCFUsuarioEmpleadoEstado");
-            selCommand.CommandType = CommandType.StoredProcedure;
+            SqlCommand command = new SqlCommand("spUpdGUWCFUsuarioEmpleadoEstado");
+            command.CommandType = CommandType.StoredProcedure;
 
-            selCommand.Parameters.Add("@USUEMPIdEmpleado", SqlDbType.VarChar, 20).Value = this.idEmpleado;
-            selCommand.Parameters.Add("@USUEMPIdEstadoEmpleado", SqlDbType.VarChar, 1).Value = this.idEstadoEmpleado;
+            command.Parameters.Add("@USUEMPIdEmpleado", SqlDbType.VarChar, 20).Value = this.idEmpleado;
+            command.Parameters.Add("@USUEMPIdEstadoEmpleado", SqlDbType.VarChar, 1).Value = this.idEstadoEmpleado;
 
-            selCommand.Connection = this.con;
-            selCommand.Transaction = this.txsql;
-            selCommand.ExecuteNonQuery();
+            command.Connection = this.con;
+            command.Transaction = this.txsql;
+            command.ExecuteNonQuery();
             return true;
         }
 
@@ -195,18 +195,18 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
             this.AsignacionDatos(datosU, false);
             this.con.Open();
             this.txsql = this.con.BeginTransaction();
-            SqlCommand selCommand = new SqlCommand("spUpdGUWCFUsuarioEmpleadoRetiro");
-            selCommand.CommandType = CommandType.StoredProcedure;
+            SqlCommand command = new SqlCommand("spUpdGUWCFUsuarioEmpleadoRetiro");
+            command.CommandType = CommandType.StoredProcedure;
 
-            selCommand.Parameters.Add("@USUEMPIdEmpleado", SqlDbType.VarChar, 20).Value = this.idEmpleado;
+            command.Parameters.Add("@USUEMPIdEmpleado", SqlDbType.VarChar, 20).Value = this.idEmpleado;
             // Convert.ToInt16 turns a null TipoRegistro into 0, and it throws OverflowException
             // for values outside the Int16 range, even though the parameter is declared as Int.
-            selCommand.Parameters.Add("@USUEMPTipoRegistro", SqlDbType.Int).Value = Convert.ToInt16(this.tipoRegistro);
-            selCommand.Parameters.Add("@USUEMPIdEstadoEmpleado", SqlDbType.VarChar, 1).Value = this.idEstadoEmpleado;
+            command.Parameters.Add("@USUEMPTipoRegistro", SqlDbType.Int).Value = Convert.ToInt16(this.tipoRegistro);
+            command.Parameters.Add("@USUEMPIdEstadoEmpleado", SqlDbType.VarChar, 1).Value = this.idEstadoEmpleado;
 
-            selCommand.Connection = this.con;
-            selCommand.Transaction = this.txsql;
-            selCommand.ExecuteNonQuery();
+            command.Connection = this.con;
+            command.Transaction = this.txsql;
+            command.ExecuteNonQuery();
             return true;
         }
 
@@ -626,45 +626,45 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         private SqlCommand DefComandos(bool iscreacion)
         {
             string nomproc = iscreacion ? "spInsGUWCFUsuarioEmpleado" : "spUpdGUWCFUsuarioEmpleado";
-            SqlCommand selCommand = new SqlCommand(nomproc);
-            selCommand.CommandType = CommandType.StoredProcedure;
+            SqlCommand command = new SqlCommand(nomproc);
+            command.CommandType = CommandType.StoredProcedure;
 
-            selCommand.Parameters.Add("@USUEMPIdEmpleado", SqlDbType.VarChar, 20).Value = this.idEmpleado == null ? Convert.DBNull : this.idEmpleado;
+            command.Parameters.Add("@USUEMPIdEmpleado", SqlDbType.VarChar, 20).Value = this.idEmpleado == null ? Convert.DBNull : this.idEmpleado;
             // Convert.ToInt16 throws OverflowException when TipoRegistro is outside -32768..32767,
             // even though the parameter is SqlDbType.Int.
-            selCommand.Parameters.Add("@USUEMPTipoRegistro", SqlDbType.Int).Value = this.tipoRegistro == null ? Convert.DBNull : Convert.ToInt16(this.tipoRegistro);
-            selCommand.Parameters.Add("@USUEMPIdEstadoEmpleado", SqlDbType.VarChar, 1).Value = this.idEstadoEmpleado == null ? Convert.DBNull : this.idEstadoEmpleado;
-            selCommand.Parameters.Add("@USUEMPCambioCargo", SqlDbType.VarChar, 1).Value = this.cambioCargo == null ? Convert.DBNull : this.cambioCargo;
-            selCommand.Parameters.Add("@USUEMPIdPais", SqlDbType.VarChar, 3).Value = this.idPais == null ? Convert.DBNull : this.idPais;
-            selCommand.Parameters.Add("@USUEMPIdCiudad", SqlDbType.VarChar, 30).Value = this.idCiudad == null ? Convert.DBNull : this.idCiudad;
-            selCommand.Parameters.Add("@USUEMPEmpresa", SqlDbType.VarChar, 10).Value = this.empresa == null ? Convert.DBNull : this.empresa;
-            selCommand.Parameters.Add("@USUEMPEstablecimiento", SqlDbType.VarChar, 12).Value = this.establecimiento == null ? Convert.DBNull : this.establecimiento;
-            selCommand.Parameters.Add("@USUEMPNombre", SqlDbType.VarChar, 30).Value = this.nombre == null ? Convert.DBNull : this.nombre;
-            selCommand.Parameters.Add("@USUEMPPrimerApellido", SqlDbType.VarChar, 30).Value = this.primerApellido == null ? Convert.DBNull : this.primerApellido;
-            selCommand.Parameters.Add("@USUEMPSegundoApellido", SqlDbType.VarChar, 30).Value = this.segundoApellido == null ? Convert.DBNull : this.segundoApellido;
-            selCommand.Parameters.Add("@USUEMPDireccionEmpleado", SqlDbType.VarChar, 55).Value = this.direccionEmpleado == null ? Convert.DBNull : this.direccionEmpleado;
-            selCommand.Parameters.Add("@USUEMPTelefonoEmpleado", SqlDbType.VarChar, 24).Value = this.telefonoEmpleado == null ? Convert.DBNull : this.telefonoEmpleado;
-            selCommand.Parameters.Add("@USUEMPEmailEmpleado", SqlDbType.VarChar, 70).Value = this.emailEmpleado == null ? Convert.DBNull : this.emailEmpleado;
+            command.Parameters.Add("@USUEMPTipoRegistro", SqlDbType.Int).Value = this.tipoRegistro == null ? Convert.DBNull : Convert.ToInt16(this.tipoRegistro);
+            command.Parameters.Add("@USUEMPIdEstadoEmpleado", SqlDbType.VarChar, 1).Value = this.idEstadoEmpleado == null ? Convert.DBNull : this.idEstadoEmpleado;
+            command.Parameters.Add("@USUEMPCambioCargo", SqlDbType.VarChar, 1).Value = this.cambioCargo == null ? Convert.DBNull : this.cambioCargo;
+            command.Parameters.Add("@USUEMPIdPais", SqlDbType.VarChar, 3).Value = this.idPais == null ? Convert.DBNull : this.idPais;
+            command.Parameters.Add("@USUEMPIdCiudad", SqlDbType.VarChar, 30).Value = this.idCiudad == null ? Convert.DBNull : this.idCiudad;
+            command.Parameters.Add("@USUEMPEmpresa", SqlDbType.VarChar, 10).Value = this.empresa == null ? Convert.DBNull : this.empresa;
+            command.Parameters.Add("@USUEMPEstablecimiento", SqlDbType.VarChar, 12).Value = this.establecimiento == null ? Convert.DBNull : this.establecimiento;
+            command.Parameters.Add("@USUEMPNombre", SqlDbType.VarChar, 30).Value = this.nombre == null ? Convert.DBNull : this.nombre;
+            command.Parameters.Add("@USUEMPPrimerApellido", SqlDbType.VarChar, 30).Value = this.primerApellido == null ? Convert.DBNull : this.primerApellido;
+            command.Parameters.Add("@USUEMPSegundoApellido", SqlDbType.VarChar, 30).Value = this.segundoApellido == null ? Convert.DBNull : this.segundoApellido;
+            command.Parameters.Add("@USUEMPDireccionEmpleado", SqlDbType.VarChar, 55).Value = this.direccionEmpleado == null ? Convert.DBNull : this.direccionEmpleado;
+            command.Parameters.Add("@USUEMPTelefonoEmpleado", SqlDbType.VarChar, 24).Value = this.telefonoEmpleado == null ? Convert.DBNull : this.telefonoEmpleado;
+            command.Parameters.Add("@USUEMPEmailEmpleado", SqlDbType.VarChar, 70).Value = this.emailEmpleado == null ? Convert.DBNull : this.emailEmpleado;
 
             if (iscreacion)
             {
-                selCommand.Parameters.Add("@USUEMPFechaCambio", SqlDbType.DateTime).Value = this.fechaCambio == null ? Convert.DBNull : Convert.ToDateTime(this.fechaCambio);
-                selCommand.Parameters.Add("@USUEMPMacroProceso", SqlDbType.VarChar, 5).Value = this.macroProceso == null ? Convert.DBNull : this.macroProceso;
-                selCommand.Parameters.Add("@USUEMPMacroProcesoDescripcion", SqlDbType.VarChar, 30).Value = this.macroProcesoDescripcion == null ? Convert.DBNull : this.macroProcesoDescripcion;
-                selCommand.Parameters.Add("@USUEMPProceso", SqlDbType.VarChar, 10).Value = this.proceso == null ? Convert.DBNull : this.proceso;
-                selCommand.Parameters.Add("@USUEMPProcesoDescripcion", SqlDbType.VarChar, 30).Value = this.procesoDescr == null ? Convert.DBNull : this.procesoDescr;
-                selCommand.Parameters.Add("@USUEMPSubproceso", SqlDbType.VarChar, 5).Value = this.subpr == null ? Convert.DBNull : this.subpr;
-                selCommand.Parameters.Add("@USUEMPSubprocesoDescripcion", SqlDbType.VarChar, 30).Value = this.subprDescr == null ? Convert.DBNull : this.subprDescr;
-                selCommand.Parameters.Add("@USUEMPIdCargoServ", SqlDbType.VarChar, 6).Value = this.idCargoServ == null ? Convert.DBNull : this.idCargoServ;
-                selCommand.Parameters.Add("@USUEMPNombreCargoServ", SqlDbType.VarChar, 30).Value = this.nombreCargoServ == null ? Convert.DBNull : this.nombreCargoServ;
-                selCommand.Parameters.Add("@USUEMPCentroCosto", SqlDbType.VarChar, 12).Value = this.cen3 == null ? Convert.DBNull : this.cen3 ;
-                selCommand.Parameters.Add("@USUEMPCentroCostoDescripcion", SqlDbType.VarChar, 30).Value = this.cen3Descr == null ? Convert.DBNull : this.cen3Descr ;
-                selCommand.Parameters.Add("@USUEMPFechaRegistro", SqlDbType.DateTime).Value = this.fechaRegistro == null ? Convert.DBNull : Convert.ToDateTime(this.fechaRegistro);
-                selCommand.Parameters.Add("@USUEMPFechaIngresoEmpleado", SqlDbType.DateTime).Value = this.fechaIngresoEmpleado == null ? Convert.DBNull : Convert.ToDateTime(this.fechaIngresoEmpleado);
-                selCommand.Parameters.Add("@USUEMPCodigoEmpleado", SqlDbType.VarChar, 10).Value = this.codigo == null ? Convert.DBNull : this.codigo;
+                command.Parameters.Add("@USUEMPFechaCambio", SqlDbType.DateTime).Value = this.fechaCambio == null ? Convert.DBNull : Convert.ToDateTime(this.fechaCambio);
+                command.Parameters.Add("@USUEMPMacroProceso", SqlDbType.VarChar, 5).Value = this.macroProceso == null ? Convert.DBNull : this.macroProceso;
+                command.Parameters.Add("@USUEMPMacroProcesoDescripcion", SqlDbType.VarChar, 30).Value = this.macroProcesoDescripcion == null ? Convert.DBNull : this.macroProcesoDescripcion;
+                command.Parameters.Add("@USUEMPProceso", SqlDbType.VarChar, 10).Value = this.proceso == null ? Convert.DBNull : this.proceso;
+                command.Parameters.Add("@USUEMPProcesoDescripcion", SqlDbType.VarChar, 30).Value = this.procesoDescr == null ? Convert.DBNull : this.procesoDescr;
+                command.Parameters.Add("@USUEMPSubproceso", SqlDbType.VarChar, 5).Value = this.subpr == null ? Convert.DBNull : this.subpr;
+                command.Parameters.Add("@USUEMPSubprocesoDescripcion", SqlDbType.VarChar, 30).Value = this.subprDescr == null ? Convert.DBNull : this.subprDescr;
+                command.Parameters.Add("@USUEMPIdCargoServ", SqlDbType.VarChar, 6).Value = this.idCargoServ == null ? Convert.DBNull : this.idCargoServ;
+                command.Parameters.Add("@USUEMPNombreCargoServ", SqlDbType.VarChar, 30).Value = this.nombreCargoServ == null ? Convert.DBNull : this.nombreCargoServ;
+                command.Parameters.Add("@USUEMPCentroCosto", SqlDbType.VarChar, 12).Value = this.cen3 == null ? Convert.DBNull : this.cen3 ;
+                command.Parameters.Add("@USUEMPCentroCostoDescripcion", SqlDbType.VarChar, 30).Value = this.cen3Descr == null ? Convert.DBNull : this.cen3Descr ;
+                command.Parameters.Add("@USUEMPFechaRegistro", SqlDbType.DateTime).Value = this.fechaRegistro == null ? Convert.DBNull : Convert.ToDateTime(this.fechaRegistro);
+                command.Parameters.Add("@USUEMPFechaIngresoEmpleado", SqlDbType.DateTime).Value = this.fechaIngresoEmpleado == null ? Convert.DBNull : Convert.ToDateTime(this.fechaIngresoEmpleado);
+                command.Parameters.Add("@USUEMPCodigoEmpleado", SqlDbType.VarChar, 10).Value = this.codigo == null ? Convert.DBNull : this.codigo;
             }
 
-            return selCommand;
+            return command;
         }
         
         #endregion
