@@ -22,7 +22,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
         /// </summary>
         public enum OperacionG
         {
-            NVDecir = TiposOperaciones.NINGUNA,
+            Ninguna = TiposOperaciones.NINGUNA,
             Leer = TiposOperaciones.OTRAS,
             Crear = TiposOperaciones.CREARUSUARIO,
             Modificar = TiposOperaciones.MODIFICARUSUARIO,

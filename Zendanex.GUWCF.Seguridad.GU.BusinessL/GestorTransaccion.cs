@@ -558,7 +558,7 @@ namespace Zendanex.GUWCF.Seguridad.GU.BusinessL
                     string mensaje = "\nEl usario " + ((resultadoAD) ? "Si" : "NO") + " existe en " + gestorAD.NombreSistema;
                     mensaje += "\nEl usario " + ((resultadoSWeb) ? "Si" : "NO") + " existe en " + gestorSWeb.NombreSistema;
                     mensaje += "\nEl usario " + ((resultadoSqlServer) ? "Si" : "NO") + " existe en " + gestorSQL.NombreSistema;
-                    Util.Preparar_resultadoOperacion(false, mensaje, contexto, codigoU, (int)GestorPadre.OperacionG.NVDecir, contexto);
+                    Util.Preparar_resultadoOperacion(false, mensaje, contexto, codigoU, (int)GestorPadre.OperacionG.Ninguna, contexto);
                 }
                 return false;
             }
